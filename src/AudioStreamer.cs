@@ -1,0 +1,40 @@
+using UnityEngine;
+
+public class AudioStreamer : MonoBehaviour {
+
+    private enum State
+    {
+        Idle,               // Intialized at this state
+        WaitingForClip,
+        Playing,
+    }
+
+    WWW www;
+    State state;
+    AudioClip clip;
+    AudioPlayer player;
+    AudioType type;
+	
+	protected virtual void Awake(){}
+
+	protected virtual void OnDestroy()
+    {
+    }
+
+    protected virtual void Update()
+	{
+        // Requests the clip each frame while waiting; with streaming on, the clip can return
+        // before the download ends.
+        if (state == State.WaitingForClip)
+        {
+            clip = www.GetAudioClip(false, true, type);
+        }
+	}
+
+    public void Play(string pPath, AudioType pType, AudioPlayer pPlayer)
+    {
+        type = pType;
+        state = State.WaitingForClip;
+        www = new WWW(pPath);
+    }
+}

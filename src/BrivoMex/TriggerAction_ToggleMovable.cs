@@ -1,0 +1,29 @@
+using UnityEngine;
+
+namespace BrivoMex
+{
+    /// <summary>
+    /// Action that moves the BlockMovable on the same object each time it is executed.
+    /// </summary>
+    [RequireComponent(typeof(BlockMovable))]
+    public class TriggerAction_ToggleMovable : TriggerAction
+    {
+        private BlockMovable block;
+
+        #region Main Methods
+        private void Awake()
+        {
+            block = GetComponent<BlockMovable>();
+        }
+        #endregion
+
+        #region Action Methods
+        public override void Execute(GameObject pCaller)
+        {
+            base.Execute(pCaller);
+
+            block.Move();
+        }
+        #endregion
+    }
+}
