@@ -78,8 +78,8 @@ namespace BrivoMex
 		public void Add(Collect pCollect){
 			collects.Add(pCollect);
 			
-			// Only GEM-type pickups count toward the pastry tally.
-			if(pCollect.type == Data.DataCollect.Type.GEM){
+			// Only Pastry-type pickups count toward the pastry tally.
+			if(pCollect.type == Data.DataCollect.Type.Pastry){
 				pastries.Add(pCollect);
 			}else if (pCollect.type == Data.DataCollect.Type.Food && GlobalReference.data.player.food.Contains(pCollect.food)){
 				PlayGlobal.level.triggers.Remove(pCollect.trigger);
@@ -92,7 +92,7 @@ namespace BrivoMex
 		
 		public void Event_Collect_Collected(Collect pCollect){
 			// Only pastry pickups change the on-screen tally, so only those redraw it.
-			if(pCollect.type == Data.DataCollect.Type.GEM){
+			if(pCollect.type == Data.DataCollect.Type.Pastry){
 				PlayGlobal.ui.Collects_Render();
 			}
 		}

@@ -556,7 +556,7 @@ public class Jelly : Base3D
 		//push jellies, moveables
 		//interaction criteria
 		if(pPush && ground != null && moveCheckInteractable != null &&
-			moveCheckInteractable.moveable && !moveCheckInteractable.falling && moveCheckInteractable.affector.state == TriggerAffector.State.Normal)
+			moveCheckInteractable.moveable && !moveCheckInteractable.falling && moveCheckInteractable.affector.state == TriggerAffector.State.Released)
 		{
 			// A push needs a moveable, non-falling interactable in the normal affector state that
 			// rests on something. The cell beyond it must also be empty and grounded.

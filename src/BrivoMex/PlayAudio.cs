@@ -53,7 +53,7 @@ namespace BrivoMex
             playerMusic = music.Bind(gameObject);
             // The level track is loaded set to loop and bound to this object, and it does not
             // start until the scene has loaded.
-            playerMusic.Load(level_Music.clip, true, 1f, 1f, 0, 128);
+            playerMusic.Load(level_Music.clip, true, 1f, 1f, 0, 128, null);
         }
 
         private void Music_Play()
@@ -62,7 +62,7 @@ namespace BrivoMex
             // Starts silent and fades up over one second, while the global music fades out as a
             // crossfade.
             playerMusic.Fade(1f, new Range(0, 1));
-            GlobalReference.audio.Music_FadeOut();
+            GlobalReference.audio.Music_FadeOut(null);
         }
 
         public void Music_Switch()

@@ -241,7 +241,7 @@ namespace BrivoMex
 		{
 			EventManager.Get("DIALOGS_CLOSE").Call("INTRO");
 			PlayGlobal.level.Begin();
-			PlayGlobal.ui.View(PlayUIView.Type.Play);
+			PlayGlobal.ui.View_Open(PlayUIView.Type.Play);
 			mode = Mode.Follow;
 		}
 		
@@ -277,7 +277,7 @@ namespace BrivoMex
 			followLerp = 0.3f;
 			PlayGlobal.game.inputAllowPinch = true;
 			PlayGlobal.game.inputAllowRotate = false;
-			PlayGlobal.ui.View(PlayUIView.Type.View);
+			PlayGlobal.ui.View_Open(PlayUIView.Type.View);
 		}
 		
 		public void View_End()
@@ -290,7 +290,7 @@ namespace BrivoMex
 			pitch = PITCH;
 			radius = RADIUS.from;
 			PlayGlobal.level.jellies.View_Stop();
-			PlayGlobal.ui.View(PlayUIView.Type.Play);
+			PlayGlobal.ui.View_Open(PlayUIView.Type.Play);
 		}
 		
 		public void View_Rotate(float pX, float pY)

@@ -4,7 +4,6 @@ using System.Linq;
 using CymeLio;
 using CymeLio.Scenes;
 using CymeLio.Utils;
-using CymeLio.UI;
 
 namespace BrivoMex
 {
@@ -204,7 +203,7 @@ namespace BrivoMex
 				touchDelta.from = InputHelper.Tap_Position();
 			}
 			
-			if(touching && PlayGlobal.camera.mode == PlayCamera.Mode.Play && inputAllowSwipe && !touchSwiping && !guestureRotateUsed)
+			if(touching && PlayGlobal.camera.mode == PlayCamera.Mode.Follow && inputAllowSwipe && !touchSwiping && !guestureRotateUsed)
 			{
 				touchDelta.to = InputHelper.Tap_Position();
 				
@@ -216,7 +215,7 @@ namespace BrivoMex
 				}
 			}
 			
-			if(touchSwiping && PlayGlobal.camera.mode == PlayCamera.Mode.Play)
+			if(touchSwiping && PlayGlobal.camera.mode == PlayCamera.Mode.Follow)
 			{
 				touchDelta.to = InputHelper.Tap_Position();
 				
@@ -228,7 +227,7 @@ namespace BrivoMex
 				}
 			}
 			
-			if(touching && PlayGlobal.camera.mode == PlayCamera.Mode.Play && InputHelper.Tap_Released() && !this.guestureRotateUsed)
+			if(touching && PlayGlobal.camera.mode == PlayCamera.Mode.Follow && InputHelper.Tap_Released() && !this.guestureRotateUsed)
 			{
 				touching = false;
 				Input_Touch_TimeAdd();

@@ -1,5 +1,5 @@
 using UnityEngine;
-using CymeLio.Global;
+using CymeLio;
 using CymeLio.Localization;
 
 namespace BrivoMex
@@ -24,7 +24,7 @@ namespace BrivoMex
         [HideInInspector]
         public TriggerAffector affector;
         protected HistoryTarget_Trigger history;
-        private WaitItem waitHandle = null;
+        private Global.WaitItem waitHandle = null;
         protected int cameraTargetCount;
         private GridObject _objectA;
         private GridObject _objectB;

@@ -1,6 +1,6 @@
 using UnityEngine;
 using CymeLio.Localization;
-using CymeLio.Global;
+using CymeLio;
 
 namespace BrivoMex
 {
@@ -15,7 +15,7 @@ namespace BrivoMex
         public float showDelay;
 
         private int count;
-        private WaitItem waitHandle = null;
+        private Global.WaitItem waitHandle = null;
 		
 		#region Main Methods
 		private void Awake () 
@@ -29,9 +29,9 @@ namespace BrivoMex
         /// </summary>
         private void OnDestroy()
         {
-            if (CymeLio.Global.GlobalBehaviour.instance != null)
+            if (CymeLio.Global.instance != null)
             {
-                CymeLio.Global.GlobalBehaviour.instance.Wait_Remove(waitHandle);
+                CymeLio.Global.instance.Wait_Remove(waitHandle);
             }
         }
 		#endregion
@@ -44,11 +44,11 @@ namespace BrivoMex
             if (count < showCount)
             {
                 // A new execute restarts the delay, so only one dialog open is ever pending.
-                GlobalBehaviour.instance.Wait_Remove(waitHandle);
+                Global.instance.Wait_Remove(waitHandle);
 
                 count++;
 
-                waitHandle = GlobalBehaviour.instance.Wait(showDelay, () =>
+                waitHandle = Global.instance.Wait(showDelay, () =>
                 {
                     PlayGlobal.tutorials.Open(tutorial);
                 });

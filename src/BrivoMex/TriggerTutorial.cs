@@ -1,6 +1,6 @@
 using UnityEngine;
 using CymeLio.Localization;
-using CymeLio.Global;
+using CymeLio;
 
 namespace BrivoMex
 {
@@ -15,14 +15,14 @@ namespace BrivoMex
         public float showDelay;
 
         private int count;
-        private WaitItem waitHandle = null;
+        private Global.WaitItem waitHandle = null;
 
         #region Main Methods
         protected override void OnDestroy()
         {
-            if (CymeLio.Global.GlobalBehaviour.instance != null)
+            if (CymeLio.Global.instance != null)
             {
-                CymeLio.Global.GlobalBehaviour.instance.Wait_Remove(waitHandle);
+                CymeLio.Global.instance.Wait_Remove(waitHandle);
             }
 
             base.OnDestroy();
@@ -42,11 +42,11 @@ namespace BrivoMex
             {
                 // Entering again before the delay has run out restarts it rather than queuing a
                 // second dialog.
-                GlobalBehaviour.instance.Wait_Remove(waitHandle);
+                Global.instance.Wait_Remove(waitHandle);
 
                 count++;
 
-                waitHandle = GlobalBehaviour.instance.Wait(showDelay, () =>
+                waitHandle = Global.instance.Wait(showDelay, () =>
                 {
                     PlayGlobal.tutorials.Open(tutorial);
                 });

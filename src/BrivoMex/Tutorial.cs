@@ -1,5 +1,5 @@
 using CymeLio.Dialogs;
-using DialogManager = CymeLio.Dialogs.Manager;
+using DialogManager = CymeLio.Dialogs.DialogManager;
 using UnityEngine;
 using CymeLio;
 

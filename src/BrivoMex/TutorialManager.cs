@@ -2,7 +2,7 @@ namespace BrivoMex
 {
 	using UnityEngine;
 	using CymeLio.Dialogs;
-	using DialogManager = CymeLio.Dialogs.Manager;
+	using DialogManager = CymeLio.Dialogs.DialogManager;
 	using BrivoMex.Data;
 	using Object = UnityEngine.Object;
 

@@ -1,7 +1,7 @@
 namespace BrivoMex
 {
 	using CymeLio.Dialogs;
-	using DialogManager = CymeLio.Dialogs.Manager;
+	using DialogManager = CymeLio.Dialogs.DialogManager;
 	using UnityEngine;
 	using Object = UnityEngine.Object;
 	using CymeLio.Localization;

@@ -94,7 +94,7 @@ namespace CymeLio.Dialogs
 						Destroy(gameObject);
 					}
 				}, true);
-				wait.scope = (manager.global) ? Global.Scope.Global : Global.Scope.Level;
+				wait.scope = (manager.global) ? Global.Scope.Global : Global.Scope.Scene;
 			}
         }
 

@@ -1,0 +1,90 @@
+// Stand-in for UnityEngine.Random: seedable xorshift128 generator with Unity's ranges.
+using System;
+
+namespace UnityEngine
+{
+	public static class Random
+	{
+		static uint s0, s1, s2, s3;
+
+		static Random() { InitState(Environment.TickCount); }
+
+		public static void InitState(int seed)
+		{
+			s0 = (uint)seed;
+			s1 = s0 * 1812433253u + 1u;
+			s2 = s1 * 1812433253u + 1u;
+			s3 = s2 * 1812433253u + 1u;
+		}
+
+		static uint Next()
+		{
+			uint t = s0 ^ (s0 << 11);
+			s0 = s1; s1 = s2; s2 = s3;
+			s3 = s3 ^ (s3 >> 19) ^ t ^ (t >> 8);
+			return s3;
+		}
+
+		// Uniform in [0, 1], both ends included.
+		public static float value => (Next() & 0x7FFFFFu) / 8388607f;
+
+		public static float Range(float min, float max) { return min + (max - min) * value; }
+
+		// [min, max) when min < max; (max, min] when max < min; min when equal.
+		public static int Range(int min, int max)
+		{
+			if (min == max)
+				return min;
+			if (min < max)
+				return (int)(min + Next() % (long)((long)max - min));
+			return (int)(min - Next() % (long)((long)min - max));
+		}
+
+		public static Vector3 insideUnitSphere
+		{
+			get
+			{
+				Vector3 p;
+				do
+					p = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f));
+				while (p.sqrMagnitude > 1f);
+				return p;
+			}
+		}
+
+		public static Vector2 insideUnitCircle
+		{
+			get
+			{
+				Vector2 p;
+				do
+					p = new Vector2(Range(-1f, 1f), Range(-1f, 1f));
+				while (p.sqrMagnitude > 1f);
+				return p;
+			}
+		}
+
+		public static Vector3 onUnitSphere
+		{
+			get
+			{
+				Vector3 p;
+				do
+					p = insideUnitSphere;
+				while (p.sqrMagnitude < 1e-4f);
+				return p.normalized;
+			}
+		}
+
+		// Uniformly distributed rotation (Shoemake's subgroup method).
+		public static Quaternion rotation
+		{
+			get
+			{
+				double u1 = value, u2 = value * Math.PI * 2, u3 = value * Math.PI * 2;
+				double a = Math.Sqrt(1 - u1), b = Math.Sqrt(u1);
+				return new Quaternion((float)(a * Math.Sin(u2)), (float)(a * Math.Cos(u2)), (float)(b * Math.Sin(u3)), (float)(b * Math.Cos(u3)));
+			}
+		}
+	}
+}
