@@ -21,7 +21,7 @@ namespace BrivoMex
 		/// <summary>
 		/// One object per state, shown while in that state (indexed by State).
 		/// </summary>
-		public GameObject[] states;
+		public GameObject[] states = new GameObject[0];
 		public float chargeTime = 0.5f;
 		public float range = 20f;
 
