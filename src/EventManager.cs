@@ -9,7 +9,8 @@ using System.Collections.Generic;
 ///   RemoveListener), so a listener added before a scene change still hears the event of that
 ///   name that the next scene registers.
 /// An EventObject calls the listeners of its name, so one kept after Remove or Flush still
-/// reaches them. Call(name, data) reaches them only while the name is registered.
+/// reaches them. Call(name, data) reaches them too, whether or not the name is registered
+/// ("LOCALIZER REFRESH" is listened to and called but never registered).
 /// </summary>
 public static class EventManager
 {
@@ -100,8 +101,7 @@ public static class EventManager
 
 	public static void Call(string pName, object pData)
 	{
-		EventObject _event = Get(pName);
-		if (_event != null) _event.Call(pData);
+		Listeners_Call(pName, pData);
 	}
 
 	/// <summary>

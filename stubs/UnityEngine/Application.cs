@@ -77,8 +77,9 @@ namespace UnityEngine
 
 	public static class QualitySettings
 	{
-		static int level = 2;
-		public static string[] names = { "Low", "Medium", "High" };
+		// Best first, as the game's quality profiles number them (level 0 is tk2d "4x").
+		static int level = 0;
+		public static string[] names = { "High", "Medium", "Low" };
 		public static int GetQualityLevel() { return level; }
 		public static void SetQualityLevel(int index, bool applyExpensiveChanges) { level = Mathf.Clamp(index, 0, names.Length - 1); }
 	}
