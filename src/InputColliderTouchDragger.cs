@@ -263,7 +263,7 @@ public class InputColliderTouchDragger : MonoBehaviour
             temp = pPosition.x - _origin.x;
             // With rangeX from 0 and to 10, an offset of 23 wraps to 3.
             temp %= rangeX.to;
-            temp = (temp < rangeX.from) ? rangeX.length - temp : temp;
+            temp = (temp < rangeX.from) ? rangeX.length + temp : temp;
             pPosition.x = _origin.x + temp;
         }
 
@@ -271,7 +271,7 @@ public class InputColliderTouchDragger : MonoBehaviour
         {
             temp = pPosition.y - _origin.y;
             temp %= rangeY.to;
-            temp = (temp < rangeY.from) ? rangeY.length - temp : temp;
+            temp = (temp < rangeY.from) ? rangeY.length + temp : temp;
             pPosition.y = _origin.y + temp;
         }
     }

@@ -412,7 +412,7 @@ public class InputManager {
                 // A collider already held ignores new presses. A finger id with no current touch
                 // (index -1) presses nothing.
                 if (lCollider != null && !lCollider.down && lIndex >= 0) {
-                    lCollider.Pressed(lIndex);
+                    lCollider.Pressed(k);
                     
                     // Mark that a collider was the main, top one hit
                     colliderWasHit = true;
@@ -427,11 +427,8 @@ public class InputManager {
                 Collider_Tap_Position(ref _collider_screen_position, k);
                 lCollider = Collider_GetClosest(ref _collider_screen_position);
                 
-                // Try to get the index from the touch map
-                int lIndex = Collider_IndexFromID(k);
-                
                 // Release the top one
-                if (lCollider != null && lCollider.down && lCollider.id == lIndex) {
+                if (lCollider != null && lCollider.down && lCollider.id == k) {
                     lCollider.Released();
                     
                     // Mark that a collider was the main, top one hit
@@ -440,12 +437,12 @@ public class InputManager {
                 
                 // Cancel all the others that were not the same
                 i = 0;
-                // Any collider still down with this touch index is canceled. A finger that slid
+                // Any collider still down with this finger id is canceled. A finger that slid
                 // off its object therefore yields Canceled, not Released.
                 for (; i < collidersCount; i++) {
                     j = 0;
                     for (; j < colliders[i].colliders.Count; j++) {
-                        if (colliders[i].colliders[j].down && colliders[i].colliders[j].id == lIndex) {
+                        if (colliders[i].colliders[j].down && colliders[i].colliders[j].id == k) {
                             colliders[i].colliders[j].Canceled();
                             
                             // Mark that a collider was the main, top one hit

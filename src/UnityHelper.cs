@@ -31,14 +31,17 @@ public static class UnityHelper
 	}
 
 	/// <summary>
-	/// Poses the object at a time of a clip and leaves the clip stopped.
+	/// Poses the object at a time of a clip and leaves the clip stopped. Does nothing when the
+	/// Animation has no such clip (Dialog then opens and closes at once).
 	/// </summary>
 	public static void Animation_SampleAt(float pTime, string pClip, Animation pAnimation)
 	{
-		pAnimation.Play(pClip);
-		pAnimation[pClip].time = pTime;
-		pAnimation.Sample();
-		pAnimation.Stop();
+		if (pAnimation.Play(pClip))
+		{
+			pAnimation[pClip].time = pTime;
+			pAnimation.Sample();
+			pAnimation.Stop();
+		}
 	}
 
 	/// <summary>

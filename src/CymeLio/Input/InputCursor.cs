@@ -2,22 +2,20 @@ using UnityEngine;
 
 namespace CymeLio.Input {
     /// <summary>
-    /// A virtual pointer for devices without touch: keys move it across the screen and one key
-    /// presses it. InputCursorManager runs Process each frame while the cursor is active, and
-    /// InputManager then reads it in place of a finger.
+    /// A virtual pointer that rides a finger at a screen offset, so the finger does not hide what it
+    /// points at. InputCursorManager runs Process each frame while the cursor is active, and
+    /// InputManager then reads cursor k in place of finger k. InputManager still presses only for a
+    /// finger that is a current touch, so cursor k must follow finger k: set finger to the cursor's
+    /// index in the manager's array.
     /// </summary>
     [System.Serializable]
     public class InputCursor {
         public bool isActive = true;
-        public KeyCode keyPress = KeyCode.Space;
-        public KeyCode keyLeft = KeyCode.A;
-        public KeyCode keyRight = KeyCode.D;
-        public KeyCode keyUp = KeyCode.W;
-        public KeyCode keyDown = KeyCode.S;
+        public int finger = 0;
         /// <summary>
-        /// Screen pixels per second, on unscaled time so the cursor moves while the game is paused.
+        /// Screen pixels from the finger to the pointer.
         /// </summary>
-        public float speed = 600f;
+        public Vector3 offset = new Vector3(0f, 64f, 0f);
 
         bool _pressed;
         bool _released;
@@ -50,28 +48,17 @@ namespace CymeLio.Input {
             _positionScreen = new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0f);
         }
 
+        /// <summary>
+        /// Takes the finger's state for this frame; the pointer keeps its place while the finger is up.
+        /// </summary>
         public void Process() {
-            _pressed = UnityEngine.Input.GetKeyDown(keyPress);
-            _released = UnityEngine.Input.GetKeyUp(keyPress);
-            _down = UnityEngine.Input.GetKey(keyPress);
+            _pressed = InputHelper.Tap_Pressed(finger);
+            _released = InputHelper.Tap_Released(finger);
+            _down = InputHelper.Tap_Down(finger);
 
-            Vector3 lMove = Vector3.zero;
-            if (UnityEngine.Input.GetKey(keyLeft)) {
-                lMove.x -= 1f;
-            }
-            if (UnityEngine.Input.GetKey(keyRight)) {
-                lMove.x += 1f;
-            }
-            if (UnityEngine.Input.GetKey(keyUp)) {
-                lMove.y += 1f;
-            }
-            if (UnityEngine.Input.GetKey(keyDown)) {
-                lMove.y -= 1f;
-            }
-
-            _positionScreen += lMove * speed * Time.unscaledDeltaTime;
-            _positionScreen.x = Mathf.Clamp(_positionScreen.x, 0f, Screen.width);
-            _positionScreen.y = Mathf.Clamp(_positionScreen.y, 0f, Screen.height);
+            Vector3 lPosition = _positionScreen - offset;
+            InputHelper.Tap_Position(ref lPosition, finger);
+            _positionScreen = lPosition + offset;
         }
     }
 }
