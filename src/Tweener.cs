@@ -32,8 +32,16 @@ public class Tweener : MonoBehaviour
 		set
 		{
 			_ratio = value;
-			Lerp(TweenHelper.Ease(0f, 1f, _ratio, ease));
+			Lerp(Eased(_ratio));
 		}
+	}
+
+	/// <summary>
+	/// What Lerp gets for the raw ratio: the eased ratio.
+	/// </summary>
+	protected virtual float Eased(float pRatio)
+	{
+		return TweenHelper.Ease(0f, 1f, pRatio, ease);
 	}
 
 	/// <summary>

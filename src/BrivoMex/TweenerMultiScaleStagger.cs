@@ -78,33 +78,11 @@ namespace BrivoMex
 		}
 
 		/// <summary>
-		/// As Tweener's, but Lerp gets the linear timeline ratio: the ease applies per item.
+		/// Lerp gets the linear timeline ratio: the ease applies per item.
 		/// </summary>
-		protected override void Update()
+		protected override float Eased(float pRatio)
 		{
-			if (_playing)
-			{
-				float _elapsed = ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
-
-				if (_delay > 0f)
-				{
-					_delay -= _elapsed;
-
-					if (_delay > 0f) return;
-
-					_elapsed = -_delay;
-					_delay = 0f;
-				}
-
-				_ratio = (time > 0f) ? Mathf.Min(1f, _ratio + _elapsed / time) : 1f;
-				Lerp(_ratio);
-
-				if (_ratio >= 1f)
-				{
-					_playing = false;
-					Completed();
-				}
-			}
+			return pRatio;
 		}
 	}
 }
