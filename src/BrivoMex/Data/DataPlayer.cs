@@ -88,6 +88,7 @@ namespace BrivoMex.Data
 		public void Reset()
 		{
 			this.SetDefaults();
+			GlobalReference.data.Save();
 			
 			// Reload game!
 			GlobalReference.game.Load("Splash");
@@ -96,6 +97,7 @@ namespace BrivoMex.Data
 		public void ResetTutorials()
 		{
 			this.Tutorials_Reset();
+			GlobalReference.data.Save();
 			
 			// Reload game!
 			GlobalReference.game.Load("Splash");
