@@ -10,7 +10,8 @@ using UnityEngine;
 namespace BrivoMex.Host
 {
 	/// <summary>
-	/// Resources "Global" (the Global prefab and its start-up prefabs) and "Localization/English".
+	/// Resources "Global" (the Global prefab and its start-up prefabs), "Localization/English" and
+	/// "Localization/French", and the jelly atlases "Textures/Jellies@4x", "@2x" and "@1x".
 	/// </summary>
 	public static partial class Scenes
 	{
@@ -39,7 +40,7 @@ namespace BrivoMex.Host
 			{
 				Prefab("Game", typeof(Game)),
 				DataPrefab(),
-				Prefab("Localizer", typeof(Localizer)),
+				LocalizerPrefab(),
 				AudioPrefab(),
 				DialogsPrefab(),
 				QualityPrefab(),
@@ -48,7 +49,9 @@ namespace BrivoMex.Host
 				Prefab("Notifications", typeof(NotificationManager))
 			};
 			Engine.RegisterResource(Global.RESOURCE_PREFAB, _global);
-			Engine.RegisterResource("Localization/English", English());
+			LocalizerLanguage _english = English();
+			Engine.RegisterResource("Localization/English", _english);
+			Engine.RegisterResource("Localization/French", French(_english));
 		}
 
 		static GameObject Prefab(string name, System.Type component)
@@ -127,11 +130,27 @@ namespace BrivoMex.Host
 			return _go;
 		}
 
+		/// <summary>
+		/// The quality manager, then the shared jelly material given the atlas of the chosen level (the
+		/// textures named by the 2D Toolkit platform each level picks).
+		/// </summary>
 		static GameObject QualityPrefab()
 		{
 			GameObject _go = Prefab("Quality");
 			// Best first; QualityManager takes the first whose minScreenSize fits the screen's shorter side.
-			_go.AddComponent<GlobalQualityManager>().profiles = new[] { Quality(0, "high", 1440), Quality(1, "medium", 720), Quality(2, "low", 0) };
+			QualityManager.Profile[] _profiles = { Quality(0, "high", 1440), Quality(1, "medium", 720), Quality(2, "low", 0) };
+			_go.AddComponent<GlobalQualityManager>().profiles = _profiles;
+			Material _jellies = new Material(Shader.Find("Unlit/Transparent"));
+			_jellies.name = "Jellies";
+			SolsaVoQualityManageMaterials _materials = _go.AddComponent<SolsaVoQualityManageMaterials>();
+			_materials.materials = new List<SolsaVoQualityManageMaterial>();
+			string[] _scales = { "4x", "2x", "1x" };
+			for (int _i = 0; _i < _profiles.Length; _i++)
+			{
+				string _path = "Textures/Jellies@" + _scales[_i];
+				Engine.RegisterResource(_path, Texture(_path, 1024 >> _i, 1024 >> _i));
+				_materials.materials.Add(new SolsaVoQualityManageMaterial { quality = _profiles[_i].quality, sharedMaterial = _jellies, shaderSlot = "_MainTex", textureResourcePath = _path });
+			}
 			return _go;
 		}
 
@@ -268,6 +287,37 @@ namespace BrivoMex.Host
 		//--------------------------------------
 		// LANGUAGE
 		//--------------------------------------
+
+		static GameObject LocalizerPrefab()
+		{
+			GameObject _go = Prefab("Localizer");
+			Localizer _localizer = _go.AddComponent<Localizer>();
+			_localizer.supportedLanguages.Add(new Localizer.LanguageHeader(SystemLanguage.English, "English"));
+			_localizer.supportedLanguages.Add(new Localizer.LanguageHeader(SystemLanguage.French, "Français"));
+			return _go;
+		}
+
+		/// <summary>The menu texts translated; the rest still in English, awaiting translation.</summary>
+		static LocalizerLanguage French(LocalizerLanguage english)
+		{
+			Dictionary<string, string> _translated = new Dictionary<string, string>
+			{
+				{ "LANGUAGE_NAME", "Français" },
+				{ "SETTINGS TITLE", "RÉGLAGES" },
+				{ "CREDITS TITLE", "CRÉDITS" },
+				{ "SHARE TITLE", "TU AIMES BRIVOMEX ?" },
+				{ "NOTIFY TITLE", "SOIS PRÉVENU DES NOUVEAUX NIVEAUX" }
+			};
+			LocalizerLanguage _french = ScriptableObject.CreateInstance<LocalizerLanguage>();
+			_french.name = "French";
+			_french.language = SystemLanguage.French;
+			foreach (LocalizerLanguage.LanguageKeyPair _pair in english.strings)
+			{
+				string _value;
+				_french.strings.Add(new LocalizerLanguage.LanguageKeyPair(_pair.key, _translated.TryGetValue(_pair.key, out _value) ? _value : _pair.value));
+			}
+			return _french;
+		}
 
 		static LocalizerLanguage English()
 		{

@@ -32,7 +32,9 @@ namespace UnityEngine
 		/// <summary>Destroys every object and forgets scenes, resources, time and input (for tests).</summary>
 		public static void Reset()
 		{
-			foreach (GameObject _go in objects.ToArray()) if (!_go.destroyed && _go.transform._parent == null) DestroyNow(_go);
+			// an OnDestroy may make new objects: destroy until none is left
+			while (objects.Count > 0)
+				foreach (GameObject _go in objects.ToArray()) if (!_go.destroyed && _go.transform._parent == null) DestroyNow(_go);
 			objects.Clear(); components.Clear(); destroyQueue.Clear(); scenes.Clear(); resources.Clear(); sceneLoads.Clear(); toWake.Clear();
 			exceptions.Clear();
 			building = 0; initialized = false; fixedAccumulator = 0f; quitRequested = false;

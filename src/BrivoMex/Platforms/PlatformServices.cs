@@ -44,7 +44,17 @@ namespace BrivoMex.Platforms
 				{ DataFood.Type.CometCupcake.ToString(), "GOOGLE_ACHIEVEMENT_ID_COMET_CUPCAKE"},
 				{ DataFood.Type.WormholeWaffles.ToString(), "GOOGLE_ACHIEVEMENT_ID_WORMHOLE_WAFFLES"},
 				{ DataFood.Type.TerrestrialTruffles.ToString(), "GOOGLE_ACHIEVEMENT_ID_TERRESTRIAL_TRUFFLES"},
-				{ DataFood.Type.TitanTentacleTiramisu.ToString(), "GOOGLE_ACHIEVEMENT_ID_TITAN_TENTACLE_TIRAMISU"}
+				{ DataFood.Type.TitanTentacleTiramisu.ToString(), "GOOGLE_ACHIEVEMENT_ID_TITAN_TENTACLE_TIRAMISU"},
+				{ DataFood.Type.LunarCheesecake.ToString(), "GOOGLE_ACHIEVEMENT_ID_LUNAR_CHEESECAKE"},
+				{ DataFood.Type.MilkywayShake.ToString(), "GOOGLE_ACHIEVEMENT_ID_MILKYWAY_SHAKE"},
+				{ DataFood.Type.ConstellationCake.ToString(), "GOOGLE_ACHIEVEMENT_ID_CONSTELLATION_CAKE"},
+				{ DataFood.Type.SolarSouffle.ToString(), "GOOGLE_ACHIEVEMENT_ID_SOLAR_SOUFFLE"},
+				{ DataFood.Type.PulsarParfait.ToString(), "GOOGLE_ACHIEVEMENT_ID_PULSAR_PARFAIT"},
+				{ DataFood.Type.BigBangBread.ToString(), "GOOGLE_ACHIEVEMENT_ID_BIG_BANG_BREAD"},
+				{ DataFood.Type.PlutonianPopsicle.ToString(), "GOOGLE_ACHIEVEMENT_ID_PLUTONIAN_POPSICLE"},
+				{ DataFood.Type.ChocolateCraterCake.ToString(), "GOOGLE_ACHIEVEMENT_ID_CHOCOLATE_CRATER_CAKE"},
+				{ DataFood.Type.IceCreamAntimatterSandwich.ToString(), "GOOGLE_ACHIEVEMENT_ID_ICE_CREAM_ANTIMATTER_SANDWICH"},
+				{ DataFood.Type.BlackDoughnutHoles.ToString(), "GOOGLE_ACHIEVEMENT_ID_BLACK_DOUGHNUT_HOLES"}
 		};
 
 		// Marketplace URLs
