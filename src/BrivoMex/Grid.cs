@@ -5,12 +5,14 @@ namespace BrivoMex
 {
 	/// <summary>
 	/// The level's cell map. Each GridObject fills the cells of its volume: world-axis offsets
-	/// added to its transform position, rounded to whole cells. Queries read the objects' current
-	/// transforms, so moving objects are always found where they are now. Inactive objects are
-	/// skipped.
+	/// added to its transform position, rounded to whole cells (the collision tests compare them
+	/// unrounded). Queries read the objects' current transforms, so moving objects are always found
+	/// where they are now. Inactive objects are skipped.
 	/// </summary>
 	public class Grid
 	{
+		private const float OVERLAP = 0.99f;
+
 		private List<GridObject> objects = new List<GridObject>();
 
 		private Vector3 _cell = new Vector3();
@@ -122,17 +124,17 @@ namespace BrivoMex
 		}
 
 		/// <summary>
-		/// Fills pHits (cleared first) with every active object in the cell of pPosition that is
-		/// not in pExceptions, and tells whether there was any.
+		/// Fills pHits (cleared first) with every active object overlapping a cell at pPosition
+		/// (not rounded, so a block on its way meets what lies ahead of it) that is not in
+		/// pExceptions, and tells whether there was any.
 		/// </summary>
 		public bool Collision(Vector3 pPosition, List<GridObject> pExceptions, ref List<GridObject> pHits)
 		{
 			pHits.Clear();
-			SetCell(pPosition.x, pPosition.y, pPosition.z);
 
 			for (int i = 0; i < objects.Count; ++i)
 			{
-				if (objects[i].active && !pExceptions.Contains(objects[i]) && Occupies(objects[i]))
+				if (objects[i].active && !pExceptions.Contains(objects[i]) && Overlaps(objects[i], pPosition))
 				{
 					pHits.Add(objects[i]);
 				}
@@ -143,11 +145,9 @@ namespace BrivoMex
 
 		public bool Collide(Vector3 pPosition, List<GridObject> pExceptions)
 		{
-			SetCell(pPosition.x, pPosition.y, pPosition.z);
-
 			for (int i = 0; i < objects.Count; ++i)
 			{
-				if (objects[i].active && !pExceptions.Contains(objects[i]) && Occupies(objects[i]))
+				if (objects[i].active && !pExceptions.Contains(objects[i]) && Overlaps(objects[i], pPosition))
 				{
 					return true;
 				}
@@ -225,6 +225,25 @@ namespace BrivoMex
 			for (int v = 0; v < pObject.volumeCount; ++v)
 			{
 				if (Cell(pObject, v) == _cell)
+				{
+					return true;
+				}
+			}
+
+			return false;
+		}
+
+		/// <summary>
+		/// Whether a cell of the object, where it is now, overlaps a cell at pPosition: closer than
+		/// OVERLAP on every axis, so neighbours a whole cell apart do not count.
+		/// </summary>
+		private static bool Overlaps(GridObject pObject, Vector3 pPosition)
+		{
+			for (int v = 0; v < pObject.volumeCount; ++v)
+			{
+				Vector3 d = pObject._transform.position + pObject.volume[v] - pPosition;
+
+				if (Mathf.Abs(d.x) < OVERLAP && Mathf.Abs(d.y) < OVERLAP && Mathf.Abs(d.z) < OVERLAP)
 				{
 					return true;
 				}

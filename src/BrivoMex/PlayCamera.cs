@@ -376,6 +376,7 @@ namespace BrivoMex
 			float bankDelta = bank - bankPrevious;
 			bankDelta = Mathf.Round(bankDelta / 90f);
 			bool flipBack = PlayGlobal.level.Orientation_Flip_Manual((int)bankDelta);
+			if (!flipBack) bank = bankPrevious;
 			bankPrevious = bank;
 			mode = Mode.Follow;
 			__rotateComplete.Call();

@@ -28,9 +28,6 @@ namespace BrivoMex
 		public override void Open ()
 		{
 			base.Open ();
-			// Button listeners are bound only while the dialog is open, so presses on a closed
-			// dialog do nothing.
-			Events_Set();
 		}
 		
 		public override void Close ()

@@ -351,7 +351,7 @@ namespace BrivoMex
 		
 		private void Input_Key_Left_Pressed()
 		{
-			if(this.inputAllowRotate)
+			if(this.inputAllowRotate && PlayGlobal.level.state == PlayLevel.State.Play)
 			{
 				PlayGlobal.camera.Rotate_Start();
 				PlayGlobal.camera.Rotate_By(-90);
@@ -360,7 +360,7 @@ namespace BrivoMex
 		
 		private void Input_Key_Left_Released()
 		{
-			if(this.inputAllowRotate)
+			if(this.inputAllowRotate && PlayGlobal.level.state == PlayLevel.State.Rotating)
 			{
 				PlayGlobal.camera.Rotate_Complete();
 			}
@@ -368,7 +368,7 @@ namespace BrivoMex
 		
 		private void Input_Key_Right_Pressed()
 		{
-			if(this.inputAllowRotate)
+			if(this.inputAllowRotate && PlayGlobal.level.state == PlayLevel.State.Play)
 			{
 				PlayGlobal.camera.Rotate_Start();
 				PlayGlobal.camera.Rotate_By(90);
@@ -377,7 +377,7 @@ namespace BrivoMex
 		
 		private void Input_Key_Right_Released()
 		{
-			if(this.inputAllowRotate)
+			if(this.inputAllowRotate && PlayGlobal.level.state == PlayLevel.State.Rotating)
 			{
 				PlayGlobal.camera.Rotate_Complete();
 			}
@@ -385,7 +385,7 @@ namespace BrivoMex
 		
 		private void Input_Key_Up_Pressed()
 		{
-			if(this.inputAllowRotate)
+			if(this.inputAllowRotate && PlayGlobal.level.state == PlayLevel.State.Play)
 			{
 				PlayGlobal.camera.Rotate_Start();
 				PlayGlobal.camera.Rotate_By(180);
@@ -394,7 +394,7 @@ namespace BrivoMex
 		
 		private void Input_Key_Up_Released()
 		{
-			if(this.inputAllowRotate)
+			if(this.inputAllowRotate && PlayGlobal.level.state == PlayLevel.State.Rotating)
 			{
 				PlayGlobal.camera.Rotate_Complete();
 			}
@@ -402,7 +402,7 @@ namespace BrivoMex
 		
 		private void Input_Key_Down_Pressed()
 		{
-			if(this.inputAllowRotate)
+			if(this.inputAllowRotate && PlayGlobal.level.state == PlayLevel.State.Play)
 			{
 				PlayGlobal.camera.Rotate_Start();
 				// Down starts a continuous turn of -20 per second, applied in Input_Update_Play
@@ -413,7 +413,7 @@ namespace BrivoMex
 		
 		private void Input_Key_Down_Released()
 		{
-			if(this.inputAllowRotate)
+			if(this.inputAllowRotate && PlayGlobal.level.state == PlayLevel.State.Rotating)
 			{
 				inputKeyRotate = 0;
 				PlayGlobal.camera.Rotate_Complete();
@@ -422,7 +422,7 @@ namespace BrivoMex
 		
 		private void Input_Key_Test_Pressed()
 		{
-			if(this.inputAllowRotate)
+			if(this.inputAllowRotate && PlayGlobal.level.state == PlayLevel.State.Play)
 			{
 				PlayGlobal.camera.Rotate_Start();
 				PlayGlobal.camera.Rotate_By(0);
@@ -431,7 +431,7 @@ namespace BrivoMex
 		
 		private void Input_Key_Test_Released()
 		{
-			if(this.inputAllowRotate)
+			if(this.inputAllowRotate && PlayGlobal.level.state == PlayLevel.State.Rotating)
 			{
 				PlayGlobal.camera.Rotate_Complete();
 			}

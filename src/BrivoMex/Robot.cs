@@ -125,7 +125,7 @@ namespace BrivoMex
 				// Cooling.
 				if(closestVisible.transform != laserTarget || (state != State.Lasering && state != State.Cooling))
 				{
-					Laser(closestVisible.transform, state);
+					Laser(closestVisible.transform, (state == State.Lasering || state == State.Cooling) ? laserPreviousState : state);
 				}
 			}
 			else if(state == State.Lasering || state == State.Cooling)

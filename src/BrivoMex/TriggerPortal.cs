@@ -78,7 +78,7 @@ namespace BrivoMex
                     {
                         oInteractable.DoWhenDone(() =>
                         {
-                            particlesAction.transform.position = transform.position;
+                            particlesAction.transform.position = marker.transform.position;
                             oInteractable.SetPosition(marker.transform.position);
                         }, false);
                     }

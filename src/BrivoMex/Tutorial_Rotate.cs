@@ -25,7 +25,8 @@ namespace BrivoMex
 		{
 			base.Open();
 			jelly = PlayGlobal.level.jellies.jelly;
-			jelly.Move_Stop();
+			if(jelly.moving)
+				jelly.Move_Stop();
 			hand.SetActive(false);
 			PlayGlobal.ui.View_Close();
 		}
