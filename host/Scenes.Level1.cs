@@ -9,8 +9,8 @@ namespace BrivoMex.Host
 	///   y  2   .  F  .  .  .  .  .  .  #      B Bianca (selected), W Brawn (pushes), C crate
 	///   y  1   B  #  E  W  P  C  .  .  #      E exit, P pastry, F food (ProtonPie)
 	///   y  0   #  #  #  #  #  #  .  .  #      x = -1 is a pit down to y = -5 (pastry at its
-	///   y -1               .  .  P  #         bottom); x = 6..7 a lower floor at y = -2;
-	///   y -2               .  #  #  #         x = 8 a wall from y = -5 to 2
+	///   y -1                  .  .  P  #      bottom); x = 6..7 a lower floor at y = -2;
+	///   y -2                  .  #  #  #      x = 8 a wall from y = -5 to 2
 	///        x 0  1  2  3  4  5  6  7  8
 	///
 	/// Nothing lies left of x = -1 or in front of / behind z = 0, so those moves are refused and a

@@ -10,7 +10,7 @@ namespace BrivoMex.Host
 	///   y  0   #  #  #  #  #  #  #  #  #
 	///        x 0  1  2  3  4  5  6  7  8
 	///
-	///   y 1, z 3   .  .  .  .  .  U  L  .  .      A Bianca, L Bloat, U Bubbles; C a crate in
+	///   y 1, z 3   .  .  .  .  .  B  L  P  .      A Bianca, L Bloat, B Bubbles, P pastry; C a crate in
 	///   y 1, z 2   .  .  .  .  .  .  .  .  .      the robot's path; # at (14, 1, 1) hides
 	///   y 1, z 1   .  .  .  .  #  .  .  .  .      (15, 1, 2) and (16, 1, 2) from its laser,
 	///   y 1, z 0   R  .  C  .  .  .  .  .  A      the floor at y = 0 under it all

@@ -46,7 +46,7 @@ namespace BrivoMex.Host
 		/// The tutorial dialogs (opened by the level's TutorialManager on the play dialogs) and the
 		/// level objects that open them. Blank art: the hand carries only the clip the code plays.
 		/// </summary>
-		public static class Tutorials
+		static class Tutorials
 		{
 			public static TutorialDialogSource Source(string uid, Dialog dialog)
 			{

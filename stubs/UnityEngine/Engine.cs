@@ -33,6 +33,8 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			// an OnDestroy may make new objects: destroy until none is left
+			// the scene goes first, while what it keeps (Global) still answers its OnDestroy
+			foreach (GameObject _go in objects.ToArray()) if (!_go.destroyed && _go.transform._parent == null && !_go.persistent) DestroyNow(_go);
 			while (objects.Count > 0)
 				foreach (GameObject _go in objects.ToArray()) if (!_go.destroyed && _go.transform._parent == null) DestroyNow(_go);
 			objects.Clear(); components.Clear(); destroyQueue.Clear(); scenes.Clear(); resources.Clear(); sceneLoads.Clear(); toWake.Clear();
@@ -342,13 +344,7 @@ namespace UnityEngine
 
 		static void EndFrame()
 		{
-			for (int _i = 0; _i < destroyQueue.Count; _i++)
-			{
-				if (destroyQueue[_i].Value > Time.time + 1e-6f) continue;
-				Object _o = destroyQueue[_i].Key;
-				destroyQueue.RemoveAt(_i--);
-				DestroyNow(_o);
-			}
+			DestroyDue();
 			foreach (SceneManagement.AsyncLoad _load in sceneLoads.ToArray())
 			{
 				if (--_load.framesLeft > 0)
@@ -360,6 +356,19 @@ namespace UnityEngine
 				LoadNow(_load.sceneName, _load.mode);
 				_load.progress = 1f;
 				_load.isDone = true;
+			}
+			// what a loaded scene destroyed in its Awakes is gone before its first Start
+			DestroyDue();
+		}
+
+		static void DestroyDue()
+		{
+			for (int _i = 0; _i < destroyQueue.Count; _i++)
+			{
+				if (destroyQueue[_i].Value > Time.time + 1e-6f) continue;
+				Object _o = destroyQueue[_i].Key;
+				destroyQueue.RemoveAt(_i--);
+				DestroyNow(_o);
 			}
 		}
 

@@ -18,17 +18,14 @@ namespace BrivoMex.Tests
 		static Jelly brawn { get { return level.jellies.stack[1]; } }
 		static PlayCamera camera { get { return PlayGlobal.camera; } }
 
-		/// <summary>
-		/// PlayGame takes its gestures off the static InputManager only while Global lives, which a reset does not
-		/// wait for: drop those an earlier test's level left (an active one first in the list eats two fingers).
-		/// </summary>
+		/// <summary>Drops the gestures an earlier test's PlayGame left in InputManager: it takes them off only while Global lives.</summary>
 		public PlayTests()
 		{
 			List<InputGuesture> _left = (List<InputGuesture>)typeof(InputManager).GetField("guestures", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
 			foreach (InputGuesture _gesture in _left.ToArray()) InputManager.Guestures_Remove(_gesture);
 		}
 
-		/// <summary>Leaves the level while Global lives, so PlayGame takes its gestures away itself.</summary>
+		/// <summary>Leaves the level while Global lives, so PlayGame takes its gestures off itself.</summary>
 		public override void Dispose()
 		{
 			if (PlayGlobal.game)
@@ -185,7 +182,7 @@ namespace BrivoMex.Tests
 		[Fact]
 		public void UndoRestoresTheLastStateSpendsAnUndoAndStopsWhenNoneAreLeft()
 		{
-			// A tap within half a second of the last one is a double tap (the button's too): wait first.
+			// A tap within half a second of the last touch is a double tap, a button's too: wait first.
 			Play();
 			Do("swipe 100 0", "wait 0.6", "tap Undo");
 			Assert.Equal(new Vector3(0, 1, 0), Cell(bianca));
