@@ -113,6 +113,12 @@ namespace BrivoMex.Tests
 			Assert.Equal(2, player.undos);
 			Program.Do("tap Hit");
 			Assert.Contains("TemporalTimeTart claimed", Program.Do("look"));
+
+			// The next level's budget counts them.
+			GlobalReference.game.LoadLevel(0);
+			Program.Do("wait 2");
+			Assert.Equal(GlobalReference.data.levels.levels[0].undos + 2, PlayGlobal.level.undos);
+			Assert.Equal(1 + 1, PlayGlobal.level.lives); // PlayLevel.LIVES plus the claimed life
 			Assert.Empty(Engine.exceptions);
 		}
 
