@@ -79,7 +79,7 @@ namespace BrivoMex.Host
 				JellyData(Jelly.Type.Bianca, new Color(1f, 1f, 1f, 1f), false),
 				JellyData(Jelly.Type.Bloat, new Color(1f, 0.55f, 0.1f, 1f), false),
 				JellyData(Jelly.Type.Brain, new Color(0.9f, 0.3f, 0.7f, 1f), false),
-				JellyData(Jelly.Type.Brawn, new Color(0.2f, 0.8f, 0.2f, 1f), true),
+				JellyData(Jelly.Type.Brawn, new Color(0.2f, 0.8f, 0.2f, 1f), false),
 				JellyData(Jelly.Type.Bubbles, new Color(0.3f, 0.7f, 1f, 1f), false),
 				JellyData(Jelly.Type.Brute, new Color(0.9f, 0.15f, 0.15f, 1f), true) } };
 

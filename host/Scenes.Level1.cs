@@ -6,8 +6,8 @@ namespace BrivoMex.Host
 	/// <summary>
 	/// Level 1, "First Wobble", in the z = 0 plane (x right, y up):
 	///
-	///   y  2   .  F  .  .  .  .  .  .  #      B Bianca (selected), W Brawn (pushes), C crate
-	///   y  1   B  #  E  W  P  C  .  .  #      E exit, P pastry, F food (ProtonPie)
+	///   y  2   .  F  .  .  .  .  .  .  #      B Bianca (selected), U Brute (pushes), C crate
+	///   y  1   B  #  E  U  P  C  .  .  #      E exit, P pastry, F food (ProtonPie)
 	///   y  0   #  #  #  #  #  #  .  .  #      x = -1 is a pit down to y = -5 (pastry at its
 	///   y -1                  .  .  P  #      bottom); x = 6..7 a lower floor at y = -2;
 	///   y -2                  .  #  #  #      x = 8 a wall from y = -5 to 2
@@ -29,7 +29,7 @@ namespace BrivoMex.Host
 				b.Blocks(8, 8, -5, 2);
 
 				b.Jelly<Jelly_Bianca>("Bianca", 0, 1);
-				b.Jelly<Jelly_Brawn>("Brawn", 3, 1);
+				b.Jelly<Jelly_Brute>("Brute", 3, 1);
 				b.Crate(5, 1);
 				b.Pastry(4, 1);
 				b.Pastry(7, -1);

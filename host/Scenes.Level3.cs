@@ -5,7 +5,7 @@ namespace BrivoMex.Host
 	/// <summary>
 	/// Level 3, crates and traps, in the z = 0 plane (x right, y up) with one side lane at x = 3:
 	///
-	///   y  1   W  C  .  P  C  S  .  T  E        W Brawn, C crate, P pastry, S spikes, T treasure,
+	///   y  1   U  C  .  P  C  S  .  T  E        U Brute, C crate, P pastry, S spikes, T treasure,
 	///   y  0   #  #  .  #  #  #  #  #  #        E exit; x = 2 is a pit one cell deep
 	///   y -1         #
 	///        x 0  1  2  3  4  5  6  7  8
@@ -22,7 +22,7 @@ namespace BrivoMex.Host
 				b.Blocks(0, 1, 0, 0);
 				b.Block(2, -1);
 				b.Blocks(3, 8, 0, 0);
-				b.Jelly<Jelly_Brawn>("Brawn", 0, 1);
+				b.Jelly<Jelly_Brute>("Brute", 0, 1);
 				b.Crate(1, 1);
 				b.Pastry(3, 1);
 				b.Crate(4, 1);

@@ -169,6 +169,10 @@ namespace BrivoMex.Tests
 			Assert.True(_bianca.fallable);
 
 			Play(8);
+			Tap("Brawn");
+			Swipe(200, 0);
+			Assert.Equal(new Vector3(5, 1, 0), Cell(level.interactables.stack[1]));
+			Tap("Undo");
 			Tap("Brute", 2);
 			Swipe(200, 0);
 			Assert.Equal(Interactable.State.Dead, level.interactables.stack[0].state);
@@ -176,6 +180,7 @@ namespace BrivoMex.Tests
 			Swipe(200, 0);
 			Assert.Equal(new Vector3(6, 1, 0), Cell(level.interactables.stack[1]));
 			for (int _i = 0; _i < 4; _i++) Tap("Undo");
+			Assert.Equal(new Vector3(5, 1, 0), Cell(level.interactables.stack[1]));
 			Assert.Equal(Interactable.State.Normal, level.interactables.stack[0].state);
 			Tap("Brute");
 			Swipe(200, 0);

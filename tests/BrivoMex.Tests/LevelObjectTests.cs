@@ -154,9 +154,9 @@ namespace BrivoMex.Tests
 			Assert.False(_treasure.gameObject.activeSelf);
 
 			Program.Do("swipe 200 0");
-			Jelly _brawn = Find<Jelly>("Brawn");
-			Assert.Equal(new Vector3(8f, 1f, 0f), Cell(_brawn));
-			Assert.False(_brawn.home);
+			Jelly _brute = Find<Jelly>("Brute");
+			Assert.Equal(new Vector3(8f, 1f, 0f), Cell(_brute));
+			Assert.False(_brute.home);
 			Assert.Contains(UnityEngine.Object.FindObjectOfType<PlayUISpeech>().text.text, Enumerable.Range(0, 3).Select(_i => Localizer.instance.Get("PLAY EXIT TREASURE " + _i)));
 			Assert.Empty(Engine.exceptions);
 		}

@@ -15,7 +15,7 @@ namespace BrivoMex.Tests
 		static DataPlayer player { get { return GlobalReference.data.player; } }
 		static PlayLevel level { get { return PlayGlobal.level; } }
 		static Jelly bianca { get { return level.jellies.stack[0]; } }
-		static Jelly brawn { get { return level.jellies.stack[1]; } }
+		static Jelly brute { get { return level.jellies.stack[1]; } }
 		static PlayCamera camera { get { return PlayGlobal.camera; } }
 
 		/// <summary>Drops the gestures an earlier test's PlayGame left in InputManager: it takes them off only while Global lives.</summary>
@@ -48,7 +48,7 @@ namespace BrivoMex.Tests
 			Do("tap Play", "wait 1", "tap Level 1", "wait 0.5", "tap Skip");
 		}
 
-		/// <summary>Bianca home over the ledge (with the food); Brawn refused at the exit, then home with a pastry.</summary>
+		/// <summary>Bianca home over the ledge (with the food); Brute refused at the exit, then home with a pastry.</summary>
 		static void Win(System.Action refused = null)
 		{
 			Play();
@@ -91,7 +91,7 @@ namespace BrivoMex.Tests
 			string _look = Do("wait 0.3", "look");
 			Assert.Contains("scene: Play_Level_1 + Play_Dialogs, Play_UI, Play_Level_1_Game\ndialogs: INTRO\n", _look);
 			Assert.Contains("Title: FIRST WOBBLE\n  Chapter: CHAPTER 1, LEVEL 1\n", _look);
-			Assert.Equal(new[] { "Bianca", "Brawn" }, level.jellies.stack.Select(_j => _j.name));
+			Assert.Equal(new[] { "Bianca", "Brute" }, level.jellies.stack.Select(_j => _j.name));
 			Assert.True(level.collects.pastriesTotal == 3 && level.collects.food.Single() == DataFood.Type.ProtonPie);
 			Assert.True(level.triggers.stack.Count == 5 && level.interactables.stack.Count == 1 && PlayGlobal.history.snapshots.Count == 1);
 
@@ -103,7 +103,7 @@ namespace BrivoMex.Tests
 			Assert.Equal(PlayLevel.State.Intro, level.state);
 			_look = Do("tap Skip", "look");
 			Assert.Contains("dialogs: none\n", _look);
-			Assert.Contains("buttons: Undo, Menu, View\nlevel: Play, undos 5, lives 1, moves 0, down (0, -1, 0)\n  Bianca: (0, 1, 0) selected\n  Brawn: (3, 1, 0)\n", _look);
+			Assert.Contains("buttons: Undo, Menu, View\nlevel: Play, undos 5, lives 1, moves 0, down (0, -1, 0)\n  Bianca: (0, 1, 0) selected\n  Brute: (3, 1, 0)\n", _look);
 			Assert.Equal(PlayCamera.Mode.Follow, camera.mode);
 			Assert.True(Playing("MUSIC"));
 			Assert.Empty(Engine.exceptions);
@@ -115,11 +115,11 @@ namespace BrivoMex.Tests
 			Play();
 			Do("swipe 0 100", "swipe 100 0");
 			Assert.Equal(new Vector3(1, 2, 0), Cell(bianca));
-			Do("wait 0.6", "tap Brawn");
-			Assert.Same(brawn, level.jellies.jelly);
-			Assert.Same(brawn.transform, camera.target);
+			Do("wait 0.6", "tap Brute");
+			Assert.Same(brute, level.jellies.jelly);
+			Assert.Same(brute.transform, camera.target);
 			Do("swipe 100 0", "swipe 100 0", "wait 1");
-			Assert.Equal(new Vector3(5, 1, 0), Cell(brawn));
+			Assert.Equal(new Vector3(5, 1, 0), Cell(brute));
 			Assert.Equal(new Vector3(6, -1, 0), Cell(level.interactables.stack[0]));
 			Assert.Equal(3, level.statistics.moves);
 
@@ -145,13 +145,13 @@ namespace BrivoMex.Tests
 
 			Engine.KeyDown(KeyCode.RightArrow);
 			Engine.Run(0.1f);
-			FallArrow _arrow = brawn.GetComponentInChildren<FallArrow>();
+			FallArrow _arrow = brute.GetComponentInChildren<FallArrow>();
 			Assert.True(_arrow.assetGood.activeSelf && !_arrow.assetBad.activeSelf);
 			Engine.KeyUp(KeyCode.RightArrow);
 			Do("wait 2");
 			Assert.True(level.orientation.down == Vector3.right && camera.bank == 90f);
-			Assert.True(Cell(bianca) == new Vector3(7, -4, 0) && Cell(brawn) == new Vector3(6, 1, 0));
-			Assert.Null(brawn.GetComponentInChildren<FallArrow>());
+			Assert.True(Cell(bianca) == new Vector3(7, -4, 0) && Cell(brute) == new Vector3(6, 1, 0));
+			Assert.Null(brute.GetComponentInChildren<FallArrow>());
 			Assert.Empty(Engine.exceptions);
 		}
 
@@ -189,11 +189,11 @@ namespace BrivoMex.Tests
 			Assert.True(Playing("REWIND"));
 			Assert.Contains("Undos: 4\n", Do("look"));
 
-			Do("key RightArrow", "wait 1.5", "tap Brawn");
-			Assert.Same(brawn, level.jellies.jelly);
+			Do("key RightArrow", "wait 1.5", "tap Brute");
+			Assert.Same(brute, level.jellies.jelly);
 			Do("wait 0.6", "tap Undo");
 			Assert.True(level.orientation.down == Vector3.down && camera.bank == 0f && level.undos == 3);
-			Assert.True(Cell(brawn) == new Vector3(3, 1, 0) && Cell(level.interactables.stack[0]) == new Vector3(5, 1, 0));
+			Assert.True(Cell(brute) == new Vector3(3, 1, 0) && Cell(level.interactables.stack[0]) == new Vector3(5, 1, 0));
 			Assert.Same(bianca, level.jellies.jelly);
 
 			level.undos = 0;
@@ -207,10 +207,10 @@ namespace BrivoMex.Tests
 		{
 			Win(() =>
 			{
-				Assert.True(bianca.home && level.jellies.jelly == brawn && Cell(brawn) == new Vector3(2, 1, 0));
+				Assert.True(bianca.home && level.jellies.jelly == brute && Cell(brute) == new Vector3(2, 1, 0));
 				Assert.Matches("  Speech: (Not without a star!|I need a pastry first.|Hungry... find me a star.|No stars, no home.)\n", Do("look"));
 			});
-			Assert.True(brawn.home);
+			Assert.True(brute.home);
 			Assert.Equal(PlayLevel.State.Outro, level.state);
 			Vector3 _exit = PlayGlobal.exit.model.transform.position;
 			string _log = Do("wait 0.5");
@@ -285,15 +285,15 @@ namespace BrivoMex.Tests
 			Assert.Same(bianca.transform, camera.target);
 			Assert.Equal(4, bianca.GetComponentsInChildren<FallArrow>().Length);
 			Do("tap ViewSwitch");
-			Assert.Same(brawn.transform, camera.target);
+			Assert.Same(brute.transform, camera.target);
 			Assert.Empty(bianca.GetComponentsInChildren<FallArrow>());
-			Assert.Equal(4, brawn.GetComponentsInChildren<FallArrow>().Length);
+			Assert.Equal(4, brute.GetComponentsInChildren<FallArrow>().Length);
 
 			Assert.Contains("buttons: Undo, Menu, View\n", Do("tap ViewClose", "look"));
 			Assert.Equal(PlayCamera.Mode.Follow, camera.mode);
 			Assert.Equal(PlayCamera.ZOOM, camera.radius);
 			Assert.Same(bianca.transform, camera.target);
-			Assert.Empty(brawn.GetComponentsInChildren<FallArrow>());
+			Assert.Empty(brute.GetComponentsInChildren<FallArrow>());
 			Assert.Empty(Engine.exceptions);
 		}
 	}
