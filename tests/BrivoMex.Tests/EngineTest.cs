@@ -34,6 +34,20 @@ namespace BrivoMex.Tests
 			return _c;
 		}
 
+		/// <summary>The whole cell a component stands on.</summary>
+		protected static Vector3 Cell(Component c)
+		{
+			Vector3 _p = c.transform.position;
+			return new Vector3(Mathf.Round(_p.x), Mathf.Round(_p.y), Mathf.Round(_p.z));
+		}
+
+		/// <summary>Runs frames at the host's step until the condition holds, at most seconds long.</summary>
+		protected static bool Until(Func<bool> condition, float seconds = 5f)
+		{
+			for (float _t = 0f; _t < seconds && !condition(); _t += 1f / 60f) Engine.Step(1f / 60f);
+			return condition();
+		}
+
 		protected static void Load(string scene, float seconds = 0.1f)
 		{
 			UnityEngine.SceneManagement.SceneManager.LoadScene(scene);

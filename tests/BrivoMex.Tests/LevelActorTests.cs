@@ -31,12 +31,6 @@ namespace BrivoMex.Tests
 			return GameObject.Find(name).GetComponent<T>();
 		}
 
-		static Vector3 Cell(Component c)
-		{
-			Vector3 _p = c.transform.position;
-			return new Vector3(Mathf.Round(_p.x), Mathf.Round(_p.y), Mathf.Round(_p.z));
-		}
-
 		static void Tap(string name, int times = 1)
 		{
 			Program.Do("wait 0.5");

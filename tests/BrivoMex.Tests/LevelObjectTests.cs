@@ -22,7 +22,7 @@ namespace BrivoMex.Tests
 			GlobalReference.game.LoadLevel(n - 1);
 			Program.Do("wait 0.5");
 			Program.Do("tap Skip");
-			Within(10f, () => level.state == PlayLevel.State.Play);
+			Until(() => level.state == PlayLevel.State.Play, 10f);
 			start = Time.time;
 		}
 
@@ -30,12 +30,6 @@ namespace BrivoMex.Tests
 		void Until(float t)
 		{
 			Engine.Run(start + t - Time.time, Program.STEP);
-		}
-
-		static bool Within(float seconds, Func<bool> done)
-		{
-			for (float _t = 0f; _t < seconds && !done(); _t += Program.STEP) Engine.Step(Program.STEP);
-			return done();
 		}
 
 		static T Find<T>(string name) where T : Component
@@ -46,12 +40,6 @@ namespace BrivoMex.Tests
 		static T At<T>(int x, int y, int z) where T : Component
 		{
 			return level.GetComponentsInChildren<T>(true).First(_c => Cell(_c) == new Vector3(x, y, z));
-		}
-
-		static Vector3 Cell(Component c)
-		{
-			Vector3 _p = c.transform.position;
-			return new Vector3(Mathf.Round(_p.x), Mathf.Round(_p.y), Mathf.Round(_p.z));
 		}
 
 		static bool Near(Vector3 expected, Component c)
@@ -90,7 +78,7 @@ namespace BrivoMex.Tests
 			Assert.Equal(new Vector3(3f, 1f, 0f), Cell(_brawn));
 
 			Program.Do("swipe 0 -200");
-			Assert.True(Within(3f, () => _brawn.dead));
+			Assert.True(Until(() => _brawn.dead, 3f));
 			Assert.Empty(Engine.exceptions);
 		}
 
@@ -195,14 +183,14 @@ namespace BrivoMex.Tests
 			LaserEmitter _laser = Find<LaserEmitter>("Laser");
 			Jelly _bianca = Find<Jelly>("Bianca");
 			float _red = _mesh.colors[0].r;
-			Assert.True(Within(1.1f, () => _mesh.colors[0].r != _red));
-			Assert.True(Within(1.1f, () => _mesh.colors[0].r == _red));
+			Assert.True(Until(() => _mesh.colors[0].r != _red, 1.1f));
+			Assert.True(Until(() => _mesh.colors[0].r == _red, 1.1f));
 
 			Program.Do("swipe 0 -200");
-			Assert.True(Within(1.6f, () => _bianca.dead));
+			Assert.True(Until(() => _bianca.dead, 1.6f));
 			Assert.Equal(LaserEmitter.State.Firing, _laser.state);
 			Assert.Same(_bianca.grid, _laser.hit);
-			Assert.True(Within(2f, () => level.state == PlayLevel.State.Play));
+			Assert.True(Until(() => level.state == PlayLevel.State.Play, 2f));
 			Assert.False(_bianca.dead);
 			Assert.Equal(LaserEmitter.State.Off, _laser.state);
 			Assert.True(_laser.states[0].activeSelf);

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using BrivoMex.Data;
 using BrivoMex.Host;
@@ -17,24 +16,6 @@ namespace BrivoMex.Tests
 		static Jelly bianca { get { return level.jellies.stack[0]; } }
 		static Jelly brute { get { return level.jellies.stack[1]; } }
 		static PlayCamera camera { get { return PlayGlobal.camera; } }
-
-		/// <summary>Drops the gestures an earlier test's PlayGame left in InputManager: it takes them off only while Global lives.</summary>
-		public PlayTests()
-		{
-			List<InputGuesture> _left = (List<InputGuesture>)typeof(InputManager).GetField("guestures", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-			foreach (InputGuesture _gesture in _left.ToArray()) InputManager.Guestures_Remove(_gesture);
-		}
-
-		/// <summary>Leaves the level while Global lives, so PlayGame takes its gestures off itself.</summary>
-		public override void Dispose()
-		{
-			if (PlayGlobal.game)
-			{
-				UnityEngine.SceneManagement.SceneManager.LoadScene(GlobalReference.SCENE_MAIN_MENU);
-				Engine.Step(Program.STEP);
-			}
-			base.Dispose();
-		}
 
 		static string Do(params string[] commands)
 		{
@@ -55,19 +36,6 @@ namespace BrivoMex.Tests
 			Do("swipe 100 0", "swipe 100 0", "swipe -100 0");
 			if (refused != null) refused();
 			Do("swipe 100 0", "swipe 100 0", "swipe -100 0", "swipe -100 0");
-		}
-
-		/// <summary>Runs frames until the condition holds, at most seconds long.</summary>
-		static bool Until(System.Func<bool> condition, float seconds = 5f)
-		{
-			for (float _t = 0f; _t < seconds && !condition(); _t += Program.STEP) Engine.Step(Program.STEP);
-			return condition();
-		}
-
-		static Vector3 Cell(Component c)
-		{
-			Vector3 _p = c.transform.position;
-			return new Vector3(Mathf.Round(_p.x), Mathf.Round(_p.y), Mathf.Round(_p.z));
 		}
 
 		static bool Playing(string clip)
