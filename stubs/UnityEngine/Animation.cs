@@ -8,8 +8,6 @@ namespace UnityEngine
 		public float time;
 		public string functionName;
 		public string stringParameter;
-		public float floatParameter;
-		public int intParameter;
 	}
 
 	public sealed class AnimationClip : Object
@@ -58,7 +56,6 @@ namespace UnityEngine
 		public float weight { get; set; }
 		public bool enabled { get; set; }
 		public float length { get { return clip.length; } }
-		public float normalizedTime { get { return time / length; } set { time = value * length; } }
 	}
 
 	public class Animation : Behaviour
@@ -189,11 +186,5 @@ namespace UnityEngine
 		private Dictionary<string, int> m_Integers = new Dictionary<string, int>();
 
 		public void SetInteger(string name, int value) { m_Integers[name] = value; }
-
-		public int GetInteger(string name)
-		{
-			int _v;
-			return m_Integers.TryGetValue(name, out _v) ? _v : 0;
-		}
 	}
 }

@@ -22,7 +22,6 @@ namespace UnityEngine
 		internal static void RaiseLog(string text, LogType type) { if (logMessageReceived != null) logMessageReceived(text, string.Empty, type); }
 
 		public static ThreadPriority backgroundLoadingPriority = ThreadPriority.Normal;
-		public static bool isPlaying { get { return true; } }
 		public static string loadedLevelName { get { return Engine.activeScene; } }
 
 		/// <summary>BRIVOMEX_DATA sets the folder of saved data (player prefs, logs); default: the user's local data folder.</summary>
@@ -80,7 +79,6 @@ namespace UnityEngine
 		// Best first, as the game's quality profiles number them (level 0 is tk2d "4x").
 		static int level = 0;
 		public static string[] names = { "High", "Medium", "Low" };
-		public static int GetQualityLevel() { return level; }
 		public static void SetQualityLevel(int index, bool applyExpensiveChanges) { level = Mathf.Clamp(index, 0, names.Length - 1); }
 	}
 }

@@ -14,7 +14,6 @@ namespace UnityEngine
 		private byte[] m_Bytes;
 
 		public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text); }
-		public TextAsset(byte[] bytes) { m_Bytes = bytes; }
 
 		public string text { get { return Encoding.UTF8.GetString(m_Bytes); } }
 		public byte[] bytes { get { return m_Bytes; } }
@@ -177,8 +176,6 @@ namespace UnityEngine
 		public string error { get; private set; }
 		public bool isDone { get { return true; } }
 		public float progress { get { return 1f; } }
-		public byte[] bytes { get { return m_Bytes ?? new byte[0]; } }
-		public string text { get { return Encoding.UTF8.GetString(bytes); } }
 
 		public AssetBundle assetBundle
 		{

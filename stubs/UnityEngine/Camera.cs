@@ -11,9 +11,7 @@ namespace UnityEngine
 		public bool orthographic;
 		public float orthographicSize = 5f;
 		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000f;
 		public float depth;
-		public int cullingMask = -1;
 		public Color backgroundColor;
 		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
 
@@ -70,17 +68,6 @@ namespace UnityEngine
 			Vector2 _half = Half(position.z);
 			Vector3 _v = new Vector3((position.x / pixelWidth - 0.5f) * 2f * _half.x, (position.y / pixelHeight - 0.5f) * 2f * _half.y, position.z);
 			return transform.position + transform.rotation * _v;
-		}
-
-		public Vector3 WorldToViewportPoint(Vector3 position)
-		{
-			Vector3 _s = WorldToScreenPoint(position);
-			return new Vector3(_s.x / pixelWidth, _s.y / pixelHeight, _s.z);
-		}
-
-		public Vector3 ViewportToWorldPoint(Vector3 position)
-		{
-			return ScreenToWorldPoint(new Vector3(position.x * pixelWidth, position.y * pixelHeight, position.z));
 		}
 
 		public Ray ScreenPointToRay(Vector3 position)

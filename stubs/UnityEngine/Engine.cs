@@ -70,7 +70,6 @@ namespace UnityEngine
 		public static void KeyDown(KeyCode key) { Input.pendingDown.Add(key); }
 		public static void KeyUp(KeyCode key) { Input.pendingUp.Add(key); }
 		public static void SetScreen(int width, int height) { Screen.width = width; Screen.height = height; }
-		public static void ApplicationPause(bool paused) { Broadcast("OnApplicationPause", paused); }
 		public static void ApplicationFocus(bool focus) { Broadcast("OnApplicationFocus", focus); }
 		public static void Quit() { Broadcast("OnApplicationQuit", null); PlayerPrefs.Save(); }
 
@@ -130,8 +129,7 @@ namespace UnityEngine
 		internal static Component AddComponent(GameObject go, Type type)
 		{
 			foreach (RequireComponent _r in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type _t in new[] { _r.m_Type0, _r.m_Type1, _r.m_Type2 })
-					if (_t != null && go.GetComponent(_t) == null) AddComponent(go, _t);
+				if (go.GetComponent(_r.m_Type0) == null) AddComponent(go, _r.m_Type0);
 			Component _c = NewComponent(go, type);
 			FillSerialized(_c, 0);
 			go.components.Add(_c);

@@ -18,10 +18,6 @@ namespace UnityEngine
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, true) { }
-		public GameObject(string name, params Type[] types) : this(name, true)
-		{
-			foreach (Type _t in types) AddComponent(_t);
-		}
 		internal GameObject(string name, bool withTransform)
 		{
 			m_Name = name;
@@ -35,7 +31,6 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return _transform; } }
-		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return _activeSelf; } }
 		public bool activeInHierarchy
 		{
@@ -46,7 +41,6 @@ namespace UnityEngine
 				return _p == null ? !isPrefab : _p.gameObject.activeInHierarchy;
 			}
 		}
-		public bool active { get { return activeSelf; } set { SetActive(value); } }
 
 		public void SetActive(bool value)
 		{

@@ -35,10 +35,8 @@ namespace UnityEngine
 		static readonly HashSet<KeyCode> up = new HashSet<KeyCode>();
 		static Touch[] _touches = new Touch[0];
 
-		public static bool multiTouchEnabled = true;
 		public static int touchCount { get { return _touches.Length; } }
 		public static Touch GetTouch(int index) { return _touches[index]; }
-		public static Touch[] touches { get { return (Touch[])_touches.Clone(); } }
 		public static Vector3 mousePosition { get; private set; }
 
 		public static bool GetKey(KeyCode key) { return held.Contains(key) || down.Contains(key); }

@@ -12,7 +12,6 @@ namespace UnityEngine
 		readonly int id = ++nextId;
 
 		public virtual string name { get { return m_Name; } set { m_Name = value; } }
-		public int GetInstanceID() { return id; }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
 		static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
@@ -30,9 +29,7 @@ namespace UnityEngine
 		public static void Destroy(Object o) { Destroy(o, 0f); }
 		public static void Destroy(Object o, float t) { if (!IsNull(o)) Engine.QueueDestroy(o, t); }
 		public static void DestroyObject(Object o) { Destroy(o); }
-		public static void DestroyObject(Object o, float t) { Destroy(o, t); }
 		public static void DestroyImmediate(Object o) { if (!IsNull(o)) Engine.DestroyNow(o); }
-		public static void DestroyImmediate(Object o, bool allowAssets) { DestroyImmediate(o); }
 
 		public static void DontDestroyOnLoad(Object o)
 		{
@@ -47,17 +44,6 @@ namespace UnityEngine
 			T _clone = (T)Engine.Clone(original, parent);
 			return _clone;
 		}
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-		{
-			T _clone = (T)Engine.Clone(original, null, true, position, rotation);
-			return _clone;
-		}
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-		{
-			return (T)Engine.Clone(original, parent, true, position, rotation);
-		}
-		public static Object Instantiate(Object original) { return Engine.Clone(original, null); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Clone(original, null, true, position, rotation); }
 
 		public static T FindObjectOfType<T>() where T : Object
 		{

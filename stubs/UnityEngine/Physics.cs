@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine's colliders and Physics2D queries: boxes from the transform answer rays and points; no simulation.
-using UnityEngine;
-
 namespace UnityEngine
 {
 	public struct RaycastHit
@@ -9,13 +7,11 @@ namespace UnityEngine
 		public Vector3 normal { get; set; }
 		public float distance { get; set; }
 		public Collider collider { get; set; }
-		public Transform transform { get { return collider == null ? null : collider.transform; } }
 	}
 
 	public class Collider : Component
 	{
 		public bool enabled = true;
-		public bool isTrigger;
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 		internal virtual bool LocalBox(out Vector3 center, out Vector3 size) { center = size = Vector3.zero; return false; }
 
@@ -61,8 +57,6 @@ namespace UnityEngine
 		public Vector2 normal { get; set; }
 		public float distance { get; set; }
 		public Collider2D collider { get; set; }
-		public Transform transform { get { return collider == null ? null : collider.transform; } }
-		public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
 	}
 
 	public class Collider2D : Behaviour

@@ -33,13 +33,9 @@ namespace UnityEngine
 		internal static void Reload() { values = null; }
 
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { Values.Remove(key); }
-		public static void DeleteAll() { Values.Clear(); }
 		public static void SetInt(string key, int value) { Values[key] = (long)value; }
-		public static void SetFloat(string key, float value) { Values[key] = (double)value; }
 		public static void SetString(string key, string value) { Values[key] = value; }
 		public static int GetInt(string key, int defaultValue = 0) { object _v; return Values.TryGetValue(key, out _v) && _v is long _l ? (int)_l : defaultValue; }
-		public static float GetFloat(string key, float defaultValue = 0f) { object _v; return Values.TryGetValue(key, out _v) && _v is double _d ? (float)_d : defaultValue; }
 		public static string GetString(string key, string defaultValue = "") { object _v; return Values.TryGetValue(key, out _v) && _v is string _s ? _s : defaultValue; }
 
 		public static void Save()

@@ -28,8 +28,6 @@ namespace UnityEngine
 		// Uniform in [0, 1], both ends included.
 		public static float value => (Next() & 0x7FFFFFu) / 8388607f;
 
-		public static float Range(float min, float max) { return min + (max - min) * value; }
-
 		// [min, max) when min < max; (max, min] when max < min; min when equal.
 		public static int Range(int min, int max)
 		{
@@ -38,53 +36,6 @@ namespace UnityEngine
 			if (min < max)
 				return (int)(min + Next() % (long)((long)max - min));
 			return (int)(min - Next() % (long)((long)min - max));
-		}
-
-		public static Vector3 insideUnitSphere
-		{
-			get
-			{
-				Vector3 p;
-				do
-					p = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f));
-				while (p.sqrMagnitude > 1f);
-				return p;
-			}
-		}
-
-		public static Vector2 insideUnitCircle
-		{
-			get
-			{
-				Vector2 p;
-				do
-					p = new Vector2(Range(-1f, 1f), Range(-1f, 1f));
-				while (p.sqrMagnitude > 1f);
-				return p;
-			}
-		}
-
-		public static Vector3 onUnitSphere
-		{
-			get
-			{
-				Vector3 p;
-				do
-					p = insideUnitSphere;
-				while (p.sqrMagnitude < 1e-4f);
-				return p.normalized;
-			}
-		}
-
-		// Uniformly distributed rotation (Shoemake's subgroup method).
-		public static Quaternion rotation
-		{
-			get
-			{
-				double u1 = value, u2 = value * Math.PI * 2, u3 = value * Math.PI * 2;
-				double a = Math.Sqrt(1 - u1), b = Math.Sqrt(u1);
-				return new Quaternion((float)(a * Math.Sin(u2)), (float)(a * Math.Cos(u2)), (float)(b * Math.Sin(u3)), (float)(b * Math.Cos(u3)));
-			}
 		}
 	}
 }

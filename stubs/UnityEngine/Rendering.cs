@@ -97,7 +97,6 @@ namespace UnityEngine
 		public Vector2[] uv { get { return (Vector2[])m_UV.Clone(); } set { m_UV = (Vector2[])value.Clone(); } }
 		public int[] triangles { get { return (int[])m_Triangles.Clone(); } set { m_Triangles = (int[])value.Clone(); } }
 		public int vertexCount { get { return m_Vertices.Length; } }
-		public Bounds bounds { get { return m_Bounds; } set { m_Bounds = value; } }
 
 		// One colour channel is kept; colors32 reads and writes it in bytes.
 		public Color32[] colors32

@@ -15,7 +15,6 @@ namespace UnityEngine
 		public static float unscaledTime { get; private set; }
 		public static float realtimeSinceStartup { get { return unscaledTime; } }
 		public static float timeSinceLevelLoad { get { return time - timeSinceLevelLoadStart; } }
-		public static float fixedTime { get { return time; } }
 		public static int frameCount { get; private set; }
 
 		internal static void BeginFrame(float dt)

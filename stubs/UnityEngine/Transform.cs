@@ -4,8 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum Space { World, Self }
-
 	public class Transform : Component, IEnumerable
 	{
 		internal Vector3 _localPosition;
@@ -36,22 +34,11 @@ namespace UnityEngine
 		public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.FromToRotation(Vector3.up, value); } }
 		public Vector3 right { get { return rotation * Vector3.right; } set { rotation = Quaternion.FromToRotation(Vector3.right, value); } }
 
-		public Matrix4x4 localToWorldMatrix
-		{
-			get
-			{
-				Matrix4x4 _m = Matrix4x4.TRS(_localPosition, _localRotation, _localScale);
-				return _parent == null ? _m : _parent.localToWorldMatrix * _m;
-			}
-		}
-		public Matrix4x4 worldToLocalMatrix { get { return localToWorldMatrix.inverse; } }
-
 		public Vector3 TransformPoint(Vector3 p)
 		{
 			Vector3 _p = _localPosition + _localRotation * Vector3.Scale(_localScale, p);
 			return _parent == null ? _p : _parent.TransformPoint(_p);
 		}
-		public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
 		public Vector3 InverseTransformPoint(Vector3 p)
 		{
 			if (_parent != null) p = _parent.InverseTransformPoint(p);
@@ -67,7 +54,6 @@ namespace UnityEngine
 			if (_parent != null) v = _parent.InverseTransformVector(v);
 			return Unscale(Quaternion.Inverse(_localRotation) * v);
 		}
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 		Vector3 Unscale(Vector3 v)
 		{
@@ -75,7 +61,6 @@ namespace UnityEngine
 		}
 
 		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
-		public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
 		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
 		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
 		{
@@ -83,34 +68,10 @@ namespace UnityEngine
 			if (_d.sqrMagnitude > 0f) rotation = Quaternion.LookRotation(_d, worldUp);
 		}
 
-		public void Translate(Vector3 t) { Translate(t, Space.Self); }
-		public void Translate(Vector3 t, Space relativeTo) { position += relativeTo == Space.Self ? TransformDirection(t) : t; }
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
-		public void Rotate(Vector3 euler) { Rotate(euler, Space.Self); }
-		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
-		public void Rotate(Vector3 euler, Space relativeTo)
-		{
-			Quaternion _q = Quaternion.Euler(euler);
-			if (relativeTo == Space.Self) _localRotation = _localRotation * _q;
-			else rotation = _q * rotation;
-		}
-		public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
-		public void Rotate(Vector3 axis, float angle, Space relativeTo)
-		{
-			if (relativeTo == Space.Self) _localRotation = _localRotation * Quaternion.AngleAxis(angle, axis);
-			else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-		}
-		public void RotateAround(Vector3 point, Vector3 axis, float angle)
-		{
-			Quaternion _q = Quaternion.AngleAxis(angle, axis);
-			position = point + _q * (position - point);
-			rotation = _q * rotation;
-		}
 		// obsolete form: turns about an axis through the transform's own position
 		public void RotateAround(Vector3 axis, float angle) { rotation = Quaternion.AngleAxis(angle, axis) * rotation; }
 
 		public Transform parent { get { return _parent; } set { SetParent(value, true); } }
-		public void SetParent(Transform p) { SetParent(p, true); }
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
 			if (p == this || (_parent == p && !ReferenceEquals(p, null))) return;
@@ -128,19 +89,10 @@ namespace UnityEngine
 			}
 			Engine.ActiveChanged(gameObject, _before);
 		}
-		public void SetPositionAndRotation(Vector3 p, Quaternion r) { position = p; rotation = r; }
 
 		public Transform root { get { Transform _t = this; while (_t._parent != null) _t = _t._parent; return _t; } }
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
-		public int GetSiblingIndex() { return _parent == null ? 0 : _parent.children.IndexOf(this); }
-		public void SetSiblingIndex(int index)
-		{
-			if (_parent == null) return;
-			_parent.children.Remove(this);
-			_parent.children.Insert(Mathf.Clamp(index, 0, _parent.children.Count), this);
-		}
-		public bool IsChildOf(Transform p) { for (Transform _t = this; _t != null; _t = _t._parent) if (_t == p) return true; return false; }
 		public Transform Find(string n)
 		{
 			Transform _t = this;
@@ -153,7 +105,6 @@ namespace UnityEngine
 			}
 			return _t;
 		}
-		public Transform FindChild(string n) { return Find(n); }
 		public IEnumerator GetEnumerator() { return new List<Transform>(children).GetEnumerator(); }
 	}
 }
