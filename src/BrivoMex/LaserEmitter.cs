@@ -28,10 +28,8 @@ namespace BrivoMex
 		[HideInInspector]
 		public State state = State.Off;
 		/// <summary>
-		/// Where the beam stops, from the emitter, and what stops it (null when nothing).
+		/// What stops the beam (null when nothing).
 		/// </summary>
-		[HideInInspector]
-		public float distance;
 		[HideInInspector]
 		public GridObject hit;
 
@@ -74,7 +72,6 @@ namespace BrivoMex
 			state = pState;
 			time = 0f;
 			hit = null;
-			distance = 0f;
 
 			for (int i = 0; i < states.Length; ++i)
 			{
@@ -88,17 +85,11 @@ namespace BrivoMex
 			Vector3 forward = _transform.forward;
 
 			hit = null;
-			distance = range;
 
 			for (float d = STEP; d <= range && hit == null; d += STEP)
 			{
 				Vector3 p = origin + forward * d;
 				hit = PlayGlobal.level.grid.At(p.x, p.y, p.z, owner);
-
-				if (hit != null)
-				{
-					distance = d;
-				}
 			}
 
 			if (hit != null)
