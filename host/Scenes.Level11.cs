@@ -4,13 +4,14 @@ namespace BrivoMex.Host
 {
 	/// <summary>
 	/// Level 11, "Gravity Well": a closed room in the z = 0 plane. Stepping on T opens the tutorial
-	/// STEP (Bianca's double tap) two seconds later, once; pressing the button U opens ROTATE half a
-	/// second later, once.
+	/// STEP (Bianca's double tap) two seconds later, once; pressing the button U, on a block, opens
+	/// ROTATE half a second later, once. T and U share no row or column, so no single move, fall or
+	/// flip reaches both.
 	///
 	///   y  4   #  #  #  #  #  #  #  #  #      B Bianca, T tutorial trigger, U button,
 	///   y  3   #  .  .  .  .  .  .  P  #      P pastry, E exit
-	///   y  2   #  .  .  .  .  .  .  .  #
-	///   y  1   #  B  T  .  U  .  .  E  #
+	///   y  2   #  .  .  .  U  .  .  .  #
+	///   y  1   #  B  T  .  #  .  .  E  #
 	///   y  0   #  #  #  #  #  #  #  #  #
 	///        x-1  0  1  2  3  4  5  6  7
 	/// </summary>
@@ -30,7 +31,8 @@ namespace BrivoMex.Host
 
 				b.Jelly<Jelly_Bianca>("Bianca", 0, 1);
 				Tutorials.Trigger(b, 1, 1, _step, 1, 2f);
-				Tutorials.Button(b, 3, 1, _button, 1, 0.5f);
+				b.Block(3, 1);
+				Tutorials.Button(b, 3, 2, _button, 1, 0.5f);
 				b.Pastry(6, 3);
 				b.Exit(6, 1);
 

@@ -9,7 +9,8 @@ namespace BrivoMex.Host
 	///          hideable wall at (5, 1), moves the block at (3, 4) to (5, 4) and back, and turns the
 	///          block at (0, 4) (to (0, 6) and back) automatic; the exit at (0, 1), a pastry at (1, 1)
 	///   z -1   a hazard sweeping x = 0..6 at y = 1 (speed 3, no waits) over one floor cell (3, 0)
-	///   z  2   Bianca rides a lift from (0, 0) to (3, 0) (speed 2, wait 0.5) and back (speed 1, wait 1)
+	///   z  1   one floor cell (3, 0), beside where the lift waits
+	///   z  2   Bianca rides a lift from (0, 0) to (3, 0) (speed 2, wait 2) and back (speed 1, wait 1)
 	///   z  4   a pusher from (0, 1) waits 1, pushes the crate at (1, 1) two cells (speed 2), waits
 	///          0.5, then one more cell, crushing it against the wall at (4, 1), and stops
 	/// </summary>
@@ -42,7 +43,8 @@ namespace BrivoMex.Host
 
 				b.Jelly<Jelly_Bianca>("Bianca", 0, 1, 2);
 				LevelObjects.Movable(b, "Lift", 0, 0, 2, true, true, true, false,
-					LevelObjects.Leg(b, 0, 0, 2, 1f, 1f), LevelObjects.Leg(b, 3, 0, 2, 2f, 0.5f));
+					LevelObjects.Leg(b, 0, 0, 2, 1f, 1f), LevelObjects.Leg(b, 3, 0, 2, 2f, 2f));
+				b.Block(3, 0, 1);
 
 				b.Blocks(0, 4, 0, 0, 4);
 				LevelObjects.Movable(b, "Pusher", 0, 1, 4, true, false, true, false,

@@ -10,8 +10,9 @@ namespace BrivoMex.Host
 	///   y -1         #
 	///        x 0  1  2  3  4  5  6  7  8
 	///
-	/// At x = 3 a crate stands at z = 1 before a saw at z = 2 (both on floor); a second treasure
-	/// stands out of reach at (0, 1, -1), so the exit has one left to ask for.
+	/// At x = 3 a crate stands at z = 1 before a saw at z = 2 (both on floor). A second treasure
+	/// stands beside the exit at (8, 1, -1), on floor x = 7..8 at z = -1 and -2, to be pushed in
+	/// from (8, 1, -2); until then the exit asks for it.
 	/// </summary>
 	public static partial class Scenes
 	{
@@ -35,8 +36,9 @@ namespace BrivoMex.Host
 				b.Crate(3, 1, 1);
 				LevelObjects.Saw(b, 3, 1, 2);
 
-				b.Block(0, 0, -1);
-				LevelObjects.Treasure(b, 0, 1, -1);
+				b.Blocks(7, 8, 0, 0, -1);
+				b.Blocks(7, 8, 0, 0, -2);
+				LevelObjects.Treasure(b, 8, 1, -1);
 
 				b.Waypoint(new Vector3(-6f, 6f, -12f), new Vector3(4f, 0f, 0f));
 				b.Waypoint(new Vector3(14f, 4f, -12f), new Vector3(4f, 0f, 0f));

@@ -5,8 +5,9 @@ namespace BrivoMex.Host
 	/// <summary>
 	/// Level 7, "Bubble Trouble", in the z = 0 plane (x right, y up):
 	///
-	///   y  4   .  .  #  .  .  .  .      U Bubbles (selected), A Bianca; S spikes, W a saw,
-	///   y  1   .  S  U  W  P  A  E      P pastry, E exit; a ceiling over Bubbles at y = 4
+	///   y  4   .  .  #  #  #  .  .      U Bubbles (selected), A Bianca; S spikes, W a saw,
+	///   y  1   .  S  U  W  P  A  E      P pastry, E exit; a ceiling at y = 4 from over Bubbles
+	///                                   to over the pastry
 	///   y  0   #  #  #  #  #  #  #
 	///        x 0  1  2  3  4  5  6
 	/// </summary>
@@ -17,7 +18,7 @@ namespace BrivoMex.Host
 			Level(7, b =>
 			{
 				b.Blocks(0, 6, 0, 0);
-				b.Block(2, 4);
+				b.Blocks(2, 4, 4, 4);
 
 				b.Jelly<Jelly_Bubbles>("Bubbles", 2, 1);
 				b.Jelly<Jelly_Bianca>("Bianca", 5, 1);

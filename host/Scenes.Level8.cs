@@ -4,17 +4,18 @@ namespace BrivoMex.Host
 {
 	/// <summary>
 	/// Level 8, "Brute Force": Brute and Brawn at work in the z = 0 plane, then a robot's yard
-	/// (x 10..18, z 0..3), the robot R patrolling x 10..13 at z = 0, always facing +x:
+	/// (x 9..18, z 0..3, its floor at x = 9 joining the exit's), the robot R patrolling x 10..13
+	/// at z = 0, always facing +x:
 	///
 	///   y  1   U  C  .  .  W  C  .  .  E      U Brute (selected), W Brawn, C crates, E exit
 	///   y  0   #  #  #  #  #  #  #  #  #
 	///        x 0  1  2  3  4  5  6  7  8
 	///
-	///   y 1, z 3   .  .  .  .  .  B  L  P  .      A Bianca, L Bloat, B Bubbles, P pastry; C a crate in
-	///   y 1, z 2   .  .  .  .  .  .  .  .  .      the robot's path; # at (14, 1, 1) hides
-	///   y 1, z 1   .  .  .  .  #  .  .  .  .      (15, 1, 2) and (16, 1, 2) from its laser,
-	///   y 1, z 0   R  .  C  .  .  .  .  .  A      the floor at y = 0 under it all
-	///            x 10 11 12 13 14 15 16 17 18
+	///   y 1, z 3   .  .  .  .  .  .  B  L  P  .      A Bianca, L Bloat, B Bubbles, P pastry; C a crate in
+	///   y 1, z 2   .  .  .  .  .  .  .  .  .  .      the robot's path; # at (14, 1, 1) hides
+	///   y 1, z 1   .  .  .  .  .  #  .  .  .  .      (15, 1, 2) and (16, 1, 2) from its laser,
+	///   y 1, z 0   .  R  .  C  .  .  .  .  .  A      the floor at y = 0 under it all
+	///            x 9  10 11 12 13 14 15 16 17 18
 	/// </summary>
 	public static partial class Scenes
 	{
@@ -23,7 +24,7 @@ namespace BrivoMex.Host
 			Level(8, b =>
 			{
 				b.Blocks(0, 8, 0, 0);
-				for (int _z = 0; _z <= 3; _z++) b.Blocks(10, 18, 0, 0, _z);
+				for (int _z = 0; _z <= 3; _z++) b.Blocks(9, 18, 0, 0, _z);
 				b.Block(14, 1, 1);
 
 				b.Jelly<Jelly_Brute>("Brute", 0, 1);

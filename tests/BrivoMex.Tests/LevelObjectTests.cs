@@ -65,7 +65,7 @@ namespace BrivoMex.Tests
 			Assert.True(Near(new Vector3(3f, 0f, 2f), _lift));
 			Assert.True(Near(new Vector3(3f, 1f, 2f), _bianca));
 			Assert.Equal(Interactable.State.Dead, _crate.state);
-			Until(3.5f);
+			Until(5f);
 			Assert.InRange(_lift.transform.position.x, 2.4f, 2.6f);
 			Assert.True(Near(new Vector3(3f, 1f, 4f), _pusher));
 
