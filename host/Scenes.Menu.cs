@@ -4,7 +4,8 @@ namespace BrivoMex.Host
 {
 	/// <summary>
 	/// "Splash": a layout that starts Global and loads the main menu. "MainMenu": the menu scene root, its
-	/// camera and the UI with the Play and Settings buttons.
+	/// camera and the UI with the Play and Settings buttons, and a Notifications button that opens the
+	/// global NOTIFY dialog through its released event.
 	/// </summary>
 	public static partial class Scenes
 	{
@@ -24,6 +25,8 @@ namespace BrivoMex.Host
 			MainMenuUI _menu = _ui.AddComponent<MainMenuUI>();
 			_menu.buttonPlay = Button<GameUIButtonScale>("Play", _ui.transform, 0f, -120f, 320f, 140f);
 			_menu.buttonSettings = Button<GameUIButtonScale>("Settings", _ui.transform, 560f, -280f, 100f, 100f);
+			InputColliderTouchEventedButton _notifications = Button<InputColliderTouchEventedButton>("Notifications", _ui.transform, -560f, -280f, 100f, 100f);
+			_notifications.eventReleased = new EventObjectData { name = GlobalReference.DIALOGS_OPEN, data = GlobalReference.DIALOGS_NOTIFY };
 		}
 	}
 }

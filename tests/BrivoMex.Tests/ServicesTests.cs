@@ -98,7 +98,7 @@ namespace BrivoMex.Tests
 			GlobalReference.notifications.Register(_ok => _result = _ok);
 			Program.Do("wait 0.1");
 			Assert.False(_result);
-			GlobalReference.dialogs.Open("NOTIFY");
+			Program.Do("tap Notifications");
 			Program.Do("wait 0.3");
 			Program.Do("tap Notify");
 			Assert.Contains("dialogs: NOTIFY", Program.Do("look"));

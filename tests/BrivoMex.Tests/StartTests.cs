@@ -133,7 +133,7 @@ namespace BrivoMex.Tests
 			Assert.Contains("OpenURL: https://play.google.com/store/apps/details?id=" + Scenes.BUNDLE_ID, Program.Do("tap Rate"));
 			Program.Do("tap Close");
 
-			GlobalReference.dialogs.Open("NOTIFY");
+			Program.Do("tap Notifications");
 			Program.Do("wait 0.3");
 			Program.Do("tap Notify");
 			Assert.Contains("dialogs: none", Program.Do("look"));
