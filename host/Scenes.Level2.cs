@@ -57,7 +57,7 @@ namespace BrivoMex.Host
 			});
 		}
 
-		/// <summary>Builders for the level objects of levels 2 to 4, with blank art.</summary>
+		/// <summary>Builders for the level objects the levels share (levels 2 to 4 show each first), with blank art.</summary>
 		public static class LevelObjects
 		{
 			/// <summary>A marker on a cell and the leg to it: its speed and the wait on arrival.</summary>
@@ -98,13 +98,13 @@ namespace BrivoMex.Host
 				return _block;
 			}
 
-			/// <summary>A pressure button with its down and up clips and its enter and exit actions; it keeps off the grid.</summary>
-			public static TriggerButton Button(LevelBuilder b, int x, int y, int z, TriggerAction[] enter, TriggerAction[] exit)
+			/// <summary>A pressure button with its down and up clips (seconds long each) and its enter and exit actions; it keeps off the grid.</summary>
+			public static TriggerButton Button(LevelBuilder b, int x, int y, int z, TriggerAction[] enter, TriggerAction[] exit, float seconds = 1f)
 			{
 				GameObject _go = b.Cell("Button", x, y, z);
 				Animation _animation = _go.AddComponent<Animation>();
-				_animation.AddClip(AnimClip("Button Down", 1f), "Button Down");
-				_animation.AddClip(AnimClip("Button Up", 1f), "Button Up");
+				_animation.AddClip(AnimClip("Button Down", seconds), "Button Down");
+				_animation.AddClip(AnimClip("Button Up", seconds), "Button Up");
 				TriggerButton_Data _data = _go.AddComponent<TriggerButton_Data>();
 				_data.actionsEnter = enter;
 				_data.actionsExit = exit;

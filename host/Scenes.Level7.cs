@@ -22,9 +22,8 @@ namespace BrivoMex.Host
 
 				b.Jelly<Jelly_Bubbles>("Bubbles", 2, 1);
 				b.Jelly<Jelly_Bianca>("Bianca", 5, 1);
-				b.Cell("Spikes", 1, 1, 0).AddComponent<TriggerSpikes>();
-				TriggerSaw _saw = b.Cell("Saw", 3, 1, 0).AddComponent<TriggerSaw>();
-				_saw.blade = Obj("Blade", _saw.transform).transform;
+				LevelObjects.Spikes(b, 1, 1, 0);
+				LevelObjects.Saw(b, 3, 1, 0);
 				b.Pastry(4, 1);
 				b.Exit(6, 1);
 

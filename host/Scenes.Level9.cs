@@ -101,14 +101,8 @@ namespace BrivoMex.Host
 			/// <summary>The computer block: a Brain beside it links to it, and a tap on it runs her special.</summary>
 			public static BlockComputer Computer(LevelBuilder b, int x, int y)
 			{
-				GameObject _go = b.Cell("Computer", x, y, 0);
-				_go.AddComponent<BoxCollider>().size = Vector3.one;
-				BlockComputer _computer = _go.AddComponent<BlockComputer>();
-				_computer.asset = Obj("Asset", _go.transform);
-				_computer.activityLights = Add<ParticleSystem>("Lights", _go.transform);
-				_computer.activityAnimation = _go.AddComponent<Animation>();
+				BlockComputer _computer = LevelActors.Computer(b, x, y, 0, null);
 				_computer.activityAnimation.clip = AnimClip("Computer Activity", 1f);
-				_computer.data = _go.AddComponent<BlockComputer_Data>();
 				return _computer;
 			}
 
@@ -125,17 +119,12 @@ namespace BrivoMex.Host
 			/// <summary>A floor button on a cell whose press runs a TriggerAction_Tutorial.</summary>
 			public static TriggerAction_Tutorial Button(LevelBuilder b, int x, int y, TutorialDialogSource tutorial, int showCount, float showDelay)
 			{
-				GameObject _go = b.Cell("Button", x, y, 0);
-				Animation _animation = _go.AddComponent<Animation>();
-				_animation.AddClip(AnimClip("Button Down", 0.3f), "Button Down");
-				_animation.AddClip(AnimClip("Button Up", 0.3f), "Button Up");
-				TriggerAction_Tutorial _action = _go.AddComponent<TriggerAction_Tutorial>();
+				TriggerButton _button = LevelObjects.Button(b, x, y, 0, null, new TriggerAction[0], 0.3f);
+				TriggerAction_Tutorial _action = _button.gameObject.AddComponent<TriggerAction_Tutorial>();
 				_action.tutorial = tutorial;
 				_action.showCount = showCount;
 				_action.showDelay = showDelay;
-				TriggerButton_Data _data = _go.AddComponent<TriggerButton_Data>();
-				_data.actionsEnter = new TriggerAction[] { _action };
-				_go.AddComponent<TriggerButton>().data = _data;
+				_button.data.actionsEnter = new TriggerAction[] { _action };
 				return _action;
 			}
 		}
