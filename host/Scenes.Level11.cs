@@ -3,14 +3,17 @@ using UnityEngine;
 namespace BrivoMex.Host
 {
 	/// <summary>
-	/// Level 11, "Gravity Well": a closed room in the z = 0 plane. Stepping on T opens the tutorial
-	/// STEP (Bianca's double tap) two seconds later, once; pressing the button U, on a block, opens
-	/// ROTATE half a second later, once. T and U share no row or column, so no single move, fall or
-	/// flip reaches both.
+	/// Level 11, "Gravity Well": a closed room in the z = 0 plane, parted by a pillar with the button
+	/// U on top, under the ceiling. Rotating is off at the start, so Bianca only walks the floor left
+	/// of the pillar. Stepping on T opens the tutorial STEP (Bianca's double tap) two seconds later,
+	/// once. STEP does not pause: a move under way ends, so her special can close it. Closing it
+	/// turns rotating on, and only a flip takes her to U (along the ceiling, or falling across the
+	/// pillar's top), so U is pressed only after STEP has closed. U opens ROTATE half a second
+	/// later, once.
 	///
 	///   y  4   #  #  #  #  #  #  #  #  #      B Bianca, T tutorial trigger, U button,
-	///   y  3   #  .  .  .  .  .  .  P  #      P pastry, E exit
-	///   y  2   #  .  .  .  U  .  .  .  #
+	///   y  3   #  .  .  .  U  .  .  P  #      P pastry, E exit
+	///   y  2   #  .  .  .  #  .  .  .  #
 	///   y  1   #  B  T  .  #  .  .  E  #
 	///   y  0   #  #  #  #  #  #  #  #  #
 	///        x-1  0  1  2  3  4  5  6  7
@@ -19,7 +22,10 @@ namespace BrivoMex.Host
 	{
 		static partial void Register_Level_11()
 		{
-			TutorialDialogSource _step = Tutorials.Source("STEP", Tutorials.Bianca());
+			Tutorial _bianca = Tutorials.Bianca();
+			_bianca.pause = false;
+			_bianca.inputForceOnClosed = new[] { new TutorialInputOverride { type = TutorialInputOverride.Type.Rotate, value = true } };
+			TutorialDialogSource _step = Tutorials.Source("STEP", _bianca);
 			TutorialDialogSource _button = Tutorials.Source("BUTTON", Tutorials.Rotate());
 
 			Level(11, b =>
@@ -31,10 +37,11 @@ namespace BrivoMex.Host
 
 				b.Jelly<Jelly_Bianca>("Bianca", 0, 1);
 				Tutorials.Trigger(b, 1, 1, _step, 1, 2f);
-				b.Block(3, 1);
-				Tutorials.Button(b, 3, 2, _button, 1, 0.5f);
+				b.Blocks(3, 3, 1, 2);
+				Tutorials.Button(b, 3, 3, _button, 1, 0.5f);
 				b.Pastry(6, 3);
 				b.Exit(6, 1);
+				b.game.inputAllowRotateStart = false;
 
 				b.Waypoint(new Vector3(-6f, 8f, -12f), new Vector3(3f, 2f, 0f));
 				b.Waypoint(new Vector3(12f, 6f, -12f), new Vector3(3f, 2f, 0f));
