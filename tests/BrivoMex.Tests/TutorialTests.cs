@@ -75,27 +75,27 @@ namespace BrivoMex.Tests
 		}
 
 		[Fact]
-		public void TriggerAndButtonOpenTheirTutorialsAfterTheirDelayOnceAndNotAfterTheLevelIsLeft()
+		public void TriggerOpensItsTutorialAtOnceAndButtonAfterItsDelayOnceAndNotAfterTheLevelIsLeft()
 		{
 			Program.Start();
 			Play(11);
+			Program.Do("key UpArrow");
+			Assert.Equal(Vector3.down, PlayGlobal.level.orientation.down);
+			Assert.Null(Shown());
 			Program.Do("swipe 200 0");
-			Program.Do("tap Menu");
-			Program.Do("tap MainMenu");
-			Program.Do("wait 2.5");
+			Assert.Equal("STEP", Shown().source.uid);
+			DoubleTap("Bianca");
+			DoubleTap("Bianca");
+			Program.Do("key UpArrow");
+			Program.Do("wait 0.5");
+			Program.Do("key LeftArrow");
+			GlobalReference.game.Load("Map");
+			Program.Do("wait 1");
 			Assert.Null(Shown());
 
 			Play(11);
 			Program.Do("swipe 200 0");
-			Program.Do("swipe 200 0");
-			Program.Do("swipe -200 0");
-			Program.Do("key UpArrow");
-			Assert.Equal(Vector3.down, PlayGlobal.level.orientation.down);
 			Assert.Null(Shown());
-			Program.Do("wait 0.8");
-			Assert.Equal("STEP", Shown().source.uid);
-			DoubleTap("Bianca");
-			DoubleTap("Bianca");
 			Program.Do("key UpArrow");
 			Program.Do("swipe -200 0");
 			Program.Do("swipe -200 0");
