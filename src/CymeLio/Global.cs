@@ -110,6 +110,8 @@ namespace CymeLio
 			
 		public void OnDestroy ()
 		{
+			// a duplicate that destroyed itself in Awake owns none of these
+			if (instance != this) return;
 			EventManager.Flush(EventManager.EventScope.Global);
 			InputManager.Flush(InputManager.InputScope.Global);
 

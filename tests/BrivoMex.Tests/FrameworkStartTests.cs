@@ -34,6 +34,7 @@ namespace BrivoMex.Tests
 			GameObject _second = Object.Instantiate(_prefab);
 			Assert.True(_second == null);
 			Assert.Same(_global, Global.instance.gameObject);
+			Assert.NotNull(EventManager.Get(Global.EVENT_PAUSE));
 		}
 
 		[Fact]
