@@ -55,6 +55,11 @@ namespace BrivoMex.Tests
 			Assert.Equal("Bonjour", _label.text);
 			Assert.Equal("Salut", _group.Parse());
 			Assert.Equal((int)SystemLanguage.French, PlayerPrefs.GetInt(Localizer.PLAYERPREFS_NAME));
+
+			Object.Destroy(_label.gameObject);
+			Engine.Step(0.02f);
+			_localizer.Set(SystemLanguage.English);
+			Assert.Equal("Bonjour", _label.text);
 			Assert.Empty(Engine.exceptions);
 		}
 

@@ -39,6 +39,11 @@ namespace CymeLio.Localization
 		{
 			Render();
 		}
+
+		private void OnDestroy()
+		{
+			Events_Clear();
+		}
 		
 		//***********************************************************************
 		// PRIVATE
