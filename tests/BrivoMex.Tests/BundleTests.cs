@@ -58,6 +58,9 @@ namespace BrivoMex.Tests
 
 				Assert.True(Poll(_scene));
 				Assert.True(Poll(_global));
+				Bundle _fresh = NewBundle("fresh", Bundle.LoadPathway.Streaming, BundleManager.Scope.Global, null, "props_test.bundle");
+				_fresh.tryOverrideWebCache = true;
+				Assert.True(Poll(_fresh));
 				BundleManager.Add(_scene);
 				BundleManager.Add(_global);
 				Assert.Equal(1, _loaded);

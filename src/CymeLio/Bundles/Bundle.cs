@@ -63,7 +63,7 @@ namespace CymeLio.Bundles
 			new LoadPathway[]{ LoadPathway.Streaming },
 			new LoadPathway[]{ LoadPathway.Remote },
 			new LoadPathway[]{ LoadPathway.Remote, LoadPathway.Resource },
-			new LoadPathway[]{ LoadPathway.Remote, LoadPathway.Resource, LoadPathway.Streaming },
+			new LoadPathway[]{ LoadPathway.Remote, LoadPathway.Streaming, LoadPathway.Resource },
 			new LoadPathway[]{ LoadPathway.Streaming, LoadPathway.Remote }
 		};
 
@@ -178,10 +178,10 @@ namespace CymeLio.Bundles
 
 					case LoadPathway.Streaming:
 						lPath = Application.streamingAssetsPath + "/" + paths[loadPathIndex];
-						if(tryOverrideWebCache)
+						if(tryOverrideWebCache && lPath.Contains("file://"))
 						{
-							// A unique query string gives every request a distinct URL, so a
-							// cached copy isn't returned.
+							// A unique query string gives every web request a distinct URL, so a
+							// cached copy isn't returned. A plain file path takes no query.
 							lPath = lPath + "?xCache=" + MathHelper.ShortUniqueID();
 						}
 						Debug.Log("Bundles: Loading from Streaming Assets (" + lPath + ")");
@@ -421,6 +421,10 @@ namespace CymeLio.Bundles
 			{
 				state = State.Error;
 				loadPathIndex++;
+
+				// The failed request is released before the next step replaces it.
+				if (wwwRequest != null) wwwRequest.Dispose();
+				wwwRequest = null;
 
 				if (loadPathIndex >= Bundle.LOAD_PATHWAYS[(int)loadPathway].Length)
 				{
