@@ -122,7 +122,8 @@ namespace BrivoMex.Tests
 		public void ManagerTakesTheNewerManifestOnlyAndPicksTheServerPathOfItsPlatform()
 		{
 			LoadableManager _manager;
-			File.WriteAllText("loadables.dat", "5\n\nold:0:0:::png");
+			string _saved = Path.Combine(Application.persistentDataPath, "loadables.dat");
+			File.WriteAllText(_saved, "5\n\nold:0:0:::png");
 			try
 			{
 				_manager = Manager(MANIFEST);
@@ -133,10 +134,11 @@ namespace BrivoMex.Tests
 				Assert.Equal("old", _manager.manifest.items[0].uid);
 				_manager.OverWriteManifest("6\n\nnew:0:0:::png");
 				Assert.Equal("new", _manager.manifest.items[0].uid);
+				Assert.Equal(_manager.manifest.ToString(), File.ReadAllText(_saved));
 			}
 			finally
 			{
-				File.Delete("loadables.dat");
+				File.Delete(_saved);
 			}
 
 			GameObject _prefab = Engine.Prefab(new GameObject("Global"));

@@ -14,7 +14,7 @@ namespace CymeLio.Loadable
 	/// </summary>
 	public class LoadableManager : MonoBehaviour
 	{
-		private const string 	PERSISTANT_MANIFEST_PATH 	= "loadables.dat";
+		private static string 	PERSISTANT_MANIFEST_PATH 	{ get { return Path.Combine(Application.persistentDataPath, "loadables.dat"); } }
 
 		public static LoadableManager instance;
 		
@@ -344,6 +344,7 @@ namespace CymeLio.Loadable
 				if(xManifest.version > manifest.version)
 				{
 					SetManifest(xManifest);
+					Save();
 				}
 			}
 		}

@@ -20,5 +20,11 @@ namespace CymeLio.Loadable
 			// Loaded in Start, not Awake, so the manager's Awake has already run.
 			_material.mainTexture = LoadableManager.instance.Get<Texture2D>(loadableID);
 		}
+
+		void OnDestroy()
+		{
+			// The instance made in Awake belongs to this component alone.
+			Destroy(_material);
+		}
 	}
 }
