@@ -74,7 +74,7 @@ namespace BrivoMex.Tests
 			Assert.True(_interpolated.path[1].y > 3f * Mathf.Abs(_interpolated.path[1].x));
 			Vector3 _end = _interpolated.path[29] - _interpolated.path[28];
 			Assert.True(_end.x > 3f * Mathf.Abs(_end.y));
-			Near(new Vector3(10f, 10f, 0f), _interpolated.path[29], 0.6f);
+			Near(new Vector3(10f, 10f, 0f), _interpolated.path[29], 0.001f);
 
 			PathObjectQuadratic _quadratic = new GameObject("quadratic").AddComponent<PathObjectQuadratic>();
 			_quadratic.points = Points(new Vector3(0f, 0f, 0f), new Vector3(0f, 10f, 0f), new Vector3(10f, 10f, 0f), new Vector3(10f, 0f, 0f),

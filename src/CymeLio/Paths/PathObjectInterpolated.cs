@@ -61,11 +61,12 @@ namespace CymeLio.Paths
 						r.Add(loc);
 					}
 				}
+				// Each curve leaves out its own end point; the last point closes the path.
+				r.Add(points[points.Length-1].position);
 			}
 
 			// assign result path
 			path = r.ToArray();
-			// The last point itself is never sampled, so the path ends one sample short of it.
 			path = CurveHelper.Path_Resample(path, resolution);
 		}
 	}
