@@ -99,7 +99,7 @@ namespace CymeLio
 			{
 				r = stack[stackCount];
 			}
-			else
+			else if(stack.Count > 0)
 			{
 				// When every item is in use, stack[0] is taken. After sorting it is the active
 				// item with the smallest age, so the oldest launch gets reused.

@@ -61,6 +61,12 @@ namespace CymeLio.Dialogs
 
         protected virtual void OnDestroy()
         {
+			if (ignoreTimeScale)
+			{
+				// A dialog destroyed without Close, e.g. with its scene, still leaves Global's update.
+				Global.instance.__update -= Event_ManualUpdate;
+			}
+
 			if(resourceAsset)
 			{
 				// Releases the resource-loaded asset once nothing references it.
