@@ -18,8 +18,8 @@ public class InputColliderBlocker : MonoBehaviour
         {
             camera = UnityHelper.FindCameraUpTree(gameObject);
 
-            // Falls back to Camera.current when no camera is found above this object.
-            camera = (camera == null) ? Camera.current : camera;
+            // Falls back to Camera.main when no camera is found above this object.
+            camera = (camera == null) ? Camera.main : camera;
         }
 
         Activate();

@@ -204,7 +204,7 @@ public class InputColliderTouchDragger : MonoBehaviour
             {
                 camera = UnityHelper.FindCameraUpTree(gameObject);
 
-                camera = (camera == null) ? Camera.current : camera;
+                camera = (camera == null) ? Camera.main : camera;
             }
 
             state = State.Ready;
@@ -262,7 +262,7 @@ public class InputColliderTouchDragger : MonoBehaviour
         {
             temp = pPosition.x - _origin.x;
             // With rangeX from 0 and to 10, an offset of 23 wraps to 3.
-            temp %= rangeX.to;
+            temp = (temp - rangeX.from) % rangeX.length + rangeX.from;
             temp = (temp < rangeX.from) ? rangeX.length + temp : temp;
             pPosition.x = _origin.x + temp;
         }
@@ -270,7 +270,7 @@ public class InputColliderTouchDragger : MonoBehaviour
         if(wrapY)
         {
             temp = pPosition.y - _origin.y;
-            temp %= rangeY.to;
+            temp = (temp - rangeY.from) % rangeY.length + rangeY.from;
             temp = (temp < rangeY.from) ? rangeY.length + temp : temp;
             pPosition.y = _origin.y + temp;
         }
@@ -419,11 +419,11 @@ public class InputColliderTouchDragger : MonoBehaviour
 
         // The position is negated so the given local point moves to the view origin, then the
         // offset is added.
-        _position = (pLocalPosition * -1) + pLocalOffset;
+        _position = _transform.parent.TransformPoint((pLocalPosition * -1) + pLocalOffset);
         Clamp(ref _position);
         Wrap(ref _position);
 
-        _transform.localPosition = _position;
+        _transform.position = _position;
 
         _position = _transform.position;
     }
@@ -566,7 +566,8 @@ public class InputColliderTouchDragger : MonoBehaviour
 
             _touchPosition = camera.ScreenToWorldPoint(_touchPosition);
 
-            _touchPositionStart = _positionPrevious = _touchPosition;
+            _touchPositionStart = _touchPosition;
+            _position = _positionPrevious = _transform.position;
             _offset = _touchPosition - _transform.position;
             touchTime = 0f;
             velocityInit = false;

@@ -68,7 +68,7 @@ public class InputColliderTouchElastic : MonoBehaviour
         {
             camera = UnityHelper.FindCameraUpTree(gameObject);
 
-            camera = (camera == null) ? Camera.current : camera;
+            camera = (camera == null) ? Camera.main : camera;
         }
 
         Input_Set();
@@ -160,10 +160,10 @@ public class InputColliderTouchElastic : MonoBehaviour
             _temp_dir2D.Normalize();
 
             // The ray is cast from outside the area back toward the origin to find the boundary,
-            // and the hit is moved PHYSICS_PUSHBACK along its normal.
+            // and the hit is moved PHYSICS_PUSHBACK inside, against its normal.
             _raycast = Physics2D.Raycast(_temp_position2D, _temp_dir2D, length, physicsMask, areaDepth.from, areaDepth.to);
-            pWorldPos.x = _raycast.point.x + _raycast.normal.x * PHYSICS_PUSHBACK;
-            pWorldPos.y = _raycast.point.y + _raycast.normal.y * PHYSICS_PUSHBACK;
+            pWorldPos.x = _raycast.point.x - _raycast.normal.x * PHYSICS_PUSHBACK;
+            pWorldPos.y = _raycast.point.y - _raycast.normal.y * PHYSICS_PUSHBACK;
 
             constrained = true;
         }

@@ -48,7 +48,8 @@ public class InputManager {
     // Id Mapping
     static int[] touchMap;
     /// <summary>
-    /// Grows when more touches arrive at once. Cursors_Set replaces it with the cursor count.
+    /// Grows when more touches arrive at once, unless cursors are in use. Cursors_Set replaces it
+    /// with the cursor count.
     /// </summary>
     public static int fingersSupported = 5;
 
@@ -376,7 +377,7 @@ public class InputManager {
         }
         
         // Expand fingers supported if more touchs are detected at once
-        if (UnityEngine.Input.touchCount > fingersSupported) {
+        if (!useCursors && UnityEngine.Input.touchCount > fingersSupported) {
             fingersSupported = Mathf.Max(fingersSupported, UnityEngine.Input.touchCount);
             // Renew the touch mapping
             touchMap = new int[fingersSupported];
@@ -406,12 +407,8 @@ public class InputManager {
                 Collider_Tap_Position(ref _collider_screen_position, k);
                 lCollider = Collider_GetClosest(ref _collider_screen_position);
                 
-                // Try to get the index from the touch map
-                int lIndex = Collider_IndexFromID(k);
-                
-                // A collider already held ignores new presses. A finger id with no current touch
-                // (index -1) presses nothing.
-                if (lCollider != null && !lCollider.down && lIndex >= 0) {
+                // A collider already held ignores new presses.
+                if (lCollider != null && !lCollider.down) {
                     lCollider.Pressed(k);
                     
                     // Mark that a collider was the main, top one hit
@@ -640,6 +637,7 @@ public class InputManager {
     public static void Cursors_Set(InputCursorManager pManager) {
         cursors = pManager;
         fingersSupported = cursors.cursors.Length;
+        Collider_Init();
 
         useCursors = true;
     }

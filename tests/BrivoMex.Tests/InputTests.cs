@@ -248,6 +248,50 @@ namespace BrivoMex.Tests
 			Frame(T(0, 0f, 0f, TouchPhase.Began));
 			Frame(T(0, -100f, 0f, TouchPhase.Moved));
 			Assert.Equal(200f, _content.transform.localPosition.x, 3);
+
+			// A range that ends at 0, as the map's does: -350 wraps to -50.
+			Frame(T(0, -100f, 0f, TouchPhase.Ended));
+			Engine.Step(1f / 60f);
+			_dragger.rangeX = new Range(-300f, 0f);
+			_dragger.ResetTarget();
+			Frame(T(0, 0f, 0f, TouchPhase.Began));
+			Frame(T(0, -350f, 0f, TouchPhase.Moved));
+			Assert.Equal(-50f, _content.transform.localPosition.x, 3);
+		}
+
+		[Fact]
+		public void DraggerUnderAMovedParentFocusesWithinRangeAndSlidesOnlyFromTheDrag()
+		{
+			Camera _camera = Cam();
+			InputColliderTouchDragger _dragger = null;
+			GameObject _content = null;
+			Engine.Build(() =>
+			{
+				GameObject _map = new GameObject("Map");
+				_map.transform.position = new Vector3(100f, 0f, 0f);
+				_map.AddComponent<BoxCollider>().size = new Vector3(1280f, 720f, 1f);
+				_content = new GameObject("Content");
+				_content.transform.SetParent(_map.transform, false);
+				_dragger = _map.AddComponent<InputColliderTouchDragger>();
+				_dragger.target = _content;
+				_dragger.camera = _camera;
+				_dragger.rangeX = new Range(-300f, 0f);
+				_dragger.rangeY = new Range(0f, 0f);
+				_dragger.clampX = _dragger.clampY = true;
+				_dragger.slideX = true;
+			});
+			Engine.Step(1f / 60f);
+
+			_dragger.Focus(new Vector3(400f, 0f, 0f), Vector3.zero);
+			Assert.Equal(new Vector3(-300f, 0f, 0f), _content.transform.localPosition);
+
+			// A finger held still after SetRatio leaves the target where it is.
+			_dragger.SetRatio(0.5f, 0f);
+			Frame(T(0, 0f, 0f, TouchPhase.Began));
+			Frame(T(0, 0f, 0f, TouchPhase.Stationary));
+			Frame(T(0, 0f, 0f, TouchPhase.Ended));
+			Engine.Run(1f);
+			Assert.Equal(-150f, _content.transform.localPosition.x, 3);
 		}
 
 		[Fact]
@@ -272,7 +316,7 @@ namespace BrivoMex.Tests
 			Frame(T(0, 110f, 50f, TouchPhase.Moved));
 			Assert.True(Vector3.Distance(new Vector3(100f, 50f, 0f), _elastic.transform.position) < 0.01f);
 			Frame(T(0, 510f, 0f, TouchPhase.Moved));
-			Assert.InRange(_elastic.transform.position.x, 195f, 205f);
+			Assert.InRange(_elastic.transform.position.x, 195f, 199.9f);
 			Frame(T(0, 110f, 50f, TouchPhase.Moved));
 			Frame(T(0, 110f, 50f, TouchPhase.Ended));
 			Engine.Run(0.1f);
@@ -287,12 +331,28 @@ namespace BrivoMex.Tests
 			Camera _camera = Cam();
 			List<string> _under = Heard(Put<InputColliderTouchButton>(_camera.transform, 0f, 0f, 10f));
 			List<string> _pointed = Heard(Put<InputColliderTouchButton>(_camera.transform, 0f, 100f, 10f));
-			Engine.Build(() => _camera.gameObject.AddComponent<InputCursorManager>().cursors = new[] { new InputCursor { offset = new Vector3(0f, 100f, 0f) } });
+			// Six cursors, more than the five fingers mapped before them; only the first is active.
+			InputCursor[] _cursors = new InputCursor[6];
+			for (int _i = 0; _i < _cursors.Length; _i++) _cursors[_i] = new InputCursor { isActive = _i == 0, offset = new Vector3(0f, 100f, 0f) };
+			Engine.Build(() => _camera.gameObject.AddComponent<InputCursorManager>().cursors = _cursors);
 			Engine.Step(1f / 60f);
 
 			Tap(0f, 0f);
 			Assert.Empty(_under);
 			Assert.Equal(new[] { "pressed", "released" }, _pointed);
+
+			// The mouse, with no finger on the screen, presses through the cursor too.
+			Engine.KeyDown(KeyCode.Mouse0);
+			Engine.Step(1f / 60f);
+			Engine.KeyUp(KeyCode.Mouse0);
+			Engine.Step(1f / 60f);
+			Assert.Equal(new[] { "pressed", "released", "pressed", "released" }, _pointed);
+
+			// More fingers at once than cursors.
+			Touch[] _fingers = new Touch[7];
+			for (int _i = 0; _i < _fingers.Length; _i++) _fingers[_i] = T(_i, 300f, 300f, TouchPhase.Began);
+			Frame(_fingers);
+			Assert.Empty(Engine.exceptions);
 		}
 	}
 }

@@ -4,9 +4,7 @@ namespace CymeLio.Input {
     /// <summary>
     /// A virtual pointer that rides a finger at a screen offset, so the finger does not hide what it
     /// points at. InputCursorManager runs Process each frame while the cursor is active, and
-    /// InputManager then reads cursor k in place of finger k. InputManager still presses only for a
-    /// finger that is a current touch, so cursor k must follow finger k: set finger to the cursor's
-    /// index in the manager's array.
+    /// InputManager then reads cursor k in place of finger k.
     /// </summary>
     [System.Serializable]
     public class InputCursor {
