@@ -70,7 +70,7 @@ public static class AudioHelper
 		}
 
 		// write to file
-		FileStream _file = new FileStream(pPath, FileMode.Create);
+		using FileStream _file = new FileStream(pPath, FileMode.Create);
 
 		// write header
 		byte[] _header = Wav_GenerateHeader(_wav.Length, pClip.frequency, pClip.channels);
@@ -129,7 +129,7 @@ public static class AudioHelper
 
 		if (File.Exists(pPath))
 		{
-			FileStream _m_fileStream = new FileStream(pPath, FileMode.Open);
+			using FileStream _m_fileStream = new FileStream(pPath, FileMode.Open);
 
 			// get wav meta data
 			_m_fileStream.Read(_m_fileBytes, 0, WAV_HEADER_SIZE);
@@ -147,7 +147,6 @@ public static class AudioHelper
 			// clean up file
 			_m_fileStream.Close();
 			_m_fileStream.Dispose();
-			_m_fileStream = null;
 
 			// convert byte data to float array
 			float[] _m_fileByteData = new float[_m_bytes.Length / 2];

@@ -19,6 +19,7 @@ public class AudioStreamer : MonoBehaviour {
 
 	protected virtual void OnDestroy()
     {
+        if (www != null) www.Dispose();
     }
 
     protected virtual void Update()
@@ -41,6 +42,7 @@ public class AudioStreamer : MonoBehaviour {
         type = pType;
         player = pPlayer;
         state = State.WaitingForClip;
+        if (www != null) www.Dispose();
         www = new WWW(pPath);
     }
 }
