@@ -37,8 +37,8 @@ namespace BrivoMex
 			int i;
 			
 			
-			// The lookup uses chapter 0 with the current level's index.
-			BrivoMex.Data.DataLevel dLevel = GlobalReference.data.levels.FromIndex(0, GlobalReference.data.levels.level.index);
+			// The current level, in whichever chapter it is.
+			BrivoMex.Data.DataLevel dLevel = GlobalReference.data.levels.level;
 			// A null result means the level has no saved progression, so every stat shows "???".
 			BrivoMex.Data.DataPlayerProgression dProgression = GlobalReference.data.player.Progression_FromName(dLevel.name);
 					

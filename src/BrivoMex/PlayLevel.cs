@@ -162,7 +162,7 @@ namespace BrivoMex
             if (GlobalReference.data != null && GlobalReference.data.levels != null)
             {
                 data = GlobalReference.data.levels.FromScene(Application.loadedLevelName);
-                GlobalReference.data.levels.index = data.index;
+                GlobalReference.data.levels.index = GlobalReference.data.levels.levels.IndexOf(data);
                 // The undo budget is the level's own allowance plus the player's extra undos;
                 // lives work the same way on top of LIVES.
                 undos = data.undos + GlobalReference.data.player.undos;

@@ -238,6 +238,19 @@ namespace BrivoMex.Tests
 		}
 
 		[Fact]
+		public void TheMenuShowsTheLevelPlayedInAChapterOtherThanTheFirst()
+		{
+			Program.Start();
+			DataLevel _level = GlobalReference.data.levels.FromName("LEVEL 2");
+			_level.chapter = 1;
+			_level.index = 0;
+			player.Progression_Set("LEVEL 2", 125.7f, 2, 2, 14, 0);
+			GlobalReference.game.Load(_level.scene);
+			Assert.Contains("Level: 1\n  LevelTitle: Upside Down\n  Time: 2:05\n  Moves: 14\n", Do("wait 1", "tap Skip", "tap Menu", "look"));
+			Assert.Empty(Engine.exceptions);
+		}
+
+		[Fact]
 		public void FreeLookTurnsByDragZoomsByPinchShowsEachJellysFallArrowsAndReturnsToPlay()
 		{
 			Play();
