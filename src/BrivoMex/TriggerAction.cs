@@ -3,18 +3,20 @@ using UnityEngine;
 namespace BrivoMex
 {
     /// <summary>
-    /// Base for the actions that triggers run. Subclasses call base.Execute first.
+    /// Base for the actions that triggers run. Subclasses call base.Execute first and run their
+    /// own action only when it returns true.
     /// </summary>
     public abstract class TriggerAction : MonoBehaviour
     {
-        public virtual void Execute(GameObject pCaller)
+        public virtual bool Execute(GameObject pCaller)
         {
-            // This return only leaves the base method. Subclasses still run their own action
-            // outside the Play state.
+            // False outside the Play state, so subclasses leave their own action undone.
             if (PlayGlobal.level.state != PlayLevel.State.Play)
             {
-                return;
+                return false;
             }
+
+            return true;
         }
     }
 }

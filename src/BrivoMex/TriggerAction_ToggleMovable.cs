@@ -18,11 +18,15 @@ namespace BrivoMex
         #endregion
 
         #region Action Methods
-        public override void Execute(GameObject pCaller)
+        public override bool Execute(GameObject pCaller)
         {
-            base.Execute(pCaller);
+            if (!base.Execute(pCaller))
+            {
+                return false;
+            }
 
             block.Move();
+            return true;
         }
         #endregion
     }

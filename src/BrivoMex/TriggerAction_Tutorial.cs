@@ -37,9 +37,12 @@ namespace BrivoMex
 		#endregion
 
 		#region Action Methods
-		public override void Execute (GameObject pCaller) 
+		public override bool Execute (GameObject pCaller) 
         {
-            base.Execute(pCaller);
+            if (!base.Execute(pCaller))
+            {
+                return false;
+            }
 
             if (count < showCount)
             {
@@ -53,6 +56,8 @@ namespace BrivoMex
                     PlayGlobal.tutorials.Open(tutorial);
                 });
             }
+
+            return true;
 		}
 		#endregion
 	}

@@ -134,6 +134,21 @@ namespace BrivoMex.Tests
 			Assert.Empty(Engine.exceptions);
 		}
 
+		[Fact]
+		public void TheComputerRunsNoActionWhileTheWorldTurns()
+		{
+			Play(5);
+			BlockHideable _door = Get<BlockHideable>("Door");
+			Swipe(-200, 0);
+			Engine.KeyDown(KeyCode.DownArrow);
+			Tap("Computer");
+			Assert.Equal(PlayLevel.State.Rotating, level.state);
+			Engine.KeyUp(KeyCode.DownArrow);
+			Program.Do("wait 1");
+			Assert.Equal(BlockHideable.State.Open, _door.state);
+			Assert.Empty(Engine.exceptions);
+		}
+
 		/// <summary>Each double tap raises JELLY_SPECIAL; undo takes back what the special did.</summary>
 		[Fact]
 		public void EachJellysSpecialDoesItsWorkAndUndoTakesItBack()
