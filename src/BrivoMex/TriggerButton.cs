@@ -224,7 +224,7 @@ namespace BrivoMex
             // The button's up axis is mapped into the affector's space and its absolute components
             // are taken, so the squash lands on whichever local axis points along the button. For
             // example, up mapped to (0, 1, 0) gives a target scale of (1, 0.7, 1).
-            affectorScaleTo = affector._transform.TransformVector(_transform.up) * (1f - CAPTURE_SCALE);
+            affectorScaleTo = affector._transform.InverseTransformDirection(_transform.up) * (1f - CAPTURE_SCALE);
             affectorScaleTo.x = Mathf.Abs(affectorScaleTo.x);
             affectorScaleTo.y = Mathf.Abs(affectorScaleTo.y);
             affectorScaleTo.z = Mathf.Abs(affectorScaleTo.z);
@@ -233,7 +233,7 @@ namespace BrivoMex
 
         private void Affector_Capture_Lerp(float pRatio)
         {
-            affectorScaleTo = affector._transform.TransformVector(_transform.up) * (1f - CAPTURE_SCALE);
+            affectorScaleTo = affector._transform.InverseTransformDirection(_transform.up) * (1f - CAPTURE_SCALE);
             affectorScaleTo.x = Mathf.Abs(affectorScaleTo.x);
             affectorScaleTo.y = Mathf.Abs(affectorScaleTo.y);
             affectorScaleTo.z = Mathf.Abs(affectorScaleTo.z);

@@ -118,6 +118,26 @@ namespace BrivoMex.Tests
 			Assert.Empty(Engine.exceptions);
 		}
 
+		/// <summary>
+		/// Level 11: Bianca, upright again after four rolls, reaches the button along the ceiling; it
+		/// squashes her to 0.7 along its up axis, and a half turn that leaves her on it keeps that.
+		/// </summary>
+		[Fact]
+		public void AButtonSquashesItsOccupierToSeventyPercentAlongItsUpAxis()
+		{
+			Play(11);
+			Jelly _bianca = Find<Jelly>("Bianca");
+			foreach (string _c in new[] { "swipe 200 0", "tap Bianca", "tap Bianca", "tap Bianca", "tap Bianca", "wait 0.5", "key LeftArrow", "wait 1", "key LeftArrow", "wait 1", "swipe -200 0", "wait 1", "swipe -200 0", "wait 0.3", "swipe -200 0", "wait 1.5" })
+				Program.Do(_c);
+			Assert.Equal(new Vector3(3f, 3f, 0f), Cell(_bianca));
+			Assert.Equal(0.7f, _bianca.transform.localScale.y, 3);
+			Program.Do("key UpArrow");
+			Program.Do("wait 0.5");
+			Assert.Equal(Vector3.down, level.orientation.down);
+			Assert.Equal(0.7f, _bianca.transform.localScale.y, 3);
+			Assert.Empty(Engine.exceptions);
+		}
+
 		[Fact]
 		public void CratesArePushedFallMeetSpikesAndSawsAndTheExitWantsTheTreasuresLeft()
 		{
