@@ -143,6 +143,11 @@ namespace BrivoMex
                                 affectorRefreshRewind = false;
                             }
                         }
+
+                        if ((affector != null && affector.IsFalling()) || (affector == null && affectorPrevious != null && affectorPrevious.IsFalling()))
+                        {
+                            affectorRefreshFrame = 0;
+                        }
                     }
                 }
             }
