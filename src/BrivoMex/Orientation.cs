@@ -137,7 +137,7 @@ namespace BrivoMex
         {
             Orientation o = new Orientation();
             Matrix4x4 m = Matrix4x4.TRS(Vector3.zero, Quaternion.AngleAxis(90 * pDir, pOrientation.forward), Vector3.one);
-            o.SetMatrix(pOrientation.matrix * m);
+            o.SetMatrix(m * pOrientation.matrix);
             return o;
         }
     }
