@@ -451,7 +451,7 @@ namespace BrivoMex
 			// both snap with no lerp.
 			Follow_Update();
 			_transform.position = positionTo;
-			_transform.rotation = rotationTo;
+			rotation = _transform.rotation = rotationTo;
 			Follow_Update();
 			position = _transform.position = positionTo;
 			rotation = _transform.rotation = rotationTo;
