@@ -60,6 +60,23 @@ namespace BrivoMex.Tests
 			return _heard;
 		}
 
+		/// <summary>A screen-wide dragger at a world point over its Content, clamped to x -300..0 and y 0.</summary>
+		static InputColliderTouchDragger Dragger(Camera camera, Vector3 at)
+		{
+			GameObject _map = new GameObject("Map");
+			_map.transform.position = at;
+			_map.AddComponent<BoxCollider>().size = new Vector3(1280f, 720f, 1f);
+			GameObject _content = new GameObject("Content");
+			_content.transform.SetParent(_map.transform, false);
+			InputColliderTouchDragger _dragger = _map.AddComponent<InputColliderTouchDragger>();
+			_dragger.target = _content;
+			_dragger.camera = camera;
+			_dragger.rangeX = new Range(-300f, 0f);
+			_dragger.rangeY = new Range(0f, 0f);
+			_dragger.clampX = _dragger.clampY = true;
+			return _dragger;
+		}
+
 		/// <summary>A touch at a world point (x, y) of Cam.</summary>
 		static Touch T(int finger, float x, float y, TouchPhase phase)
 		{
@@ -201,17 +218,9 @@ namespace BrivoMex.Tests
 			List<string> _heard = null;
 			Engine.Build(() =>
 			{
-				GameObject _map = new GameObject("Map");
-				_map.AddComponent<BoxCollider>().size = new Vector3(1280f, 720f, 1f);
-				_map.GetComponent<BoxCollider>().center = new Vector3(0f, 0f, -5f);
-				_content = new GameObject("Content");
-				_content.transform.SetParent(_map.transform, false);
-				_dragger = _map.AddComponent<InputColliderTouchDragger>();
-				_dragger.target = _content;
-				_dragger.camera = _camera;
-				_dragger.rangeX = new Range(-300f, 0f);
-				_dragger.rangeY = new Range(0f, 0f);
-				_dragger.clampX = _dragger.clampY = true;
+				_dragger = Dragger(_camera, Vector3.zero);
+				_dragger.GetComponent<BoxCollider>().center = new Vector3(0f, 0f, -5f);
+				_content = _dragger.target;
 				InputColliderTouchButton _button = Put<InputColliderTouchButton>(_content.transform, 0f, 0f, 0f);
 				_button.localCamera = _camera;
 				_heard = Heard(_button);
@@ -267,18 +276,9 @@ namespace BrivoMex.Tests
 			GameObject _content = null;
 			Engine.Build(() =>
 			{
-				GameObject _map = new GameObject("Map");
-				_map.transform.position = new Vector3(100f, 0f, 0f);
-				_map.AddComponent<BoxCollider>().size = new Vector3(1280f, 720f, 1f);
-				_content = new GameObject("Content");
-				_content.transform.SetParent(_map.transform, false);
-				_dragger = _map.AddComponent<InputColliderTouchDragger>();
-				_dragger.target = _content;
-				_dragger.camera = _camera;
-				_dragger.rangeX = new Range(-300f, 0f);
-				_dragger.rangeY = new Range(0f, 0f);
-				_dragger.clampX = _dragger.clampY = true;
+				_dragger = Dragger(_camera, new Vector3(100f, 0f, 0f));
 				_dragger.slideX = true;
+				_content = _dragger.target;
 			});
 			Engine.Step(1f / 60f);
 
