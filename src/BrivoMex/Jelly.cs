@@ -373,10 +373,10 @@ public class Jelly : Base3D
 		if(specialActive)
 		{
 			specialTime += Time.deltaTime;
-			// The time wraps every PULSE_TIME. Combined with the sine below, the glow rises from
+			// The time wraps every SPECIAL_TIME. Combined with the sine below, the glow rises from
 			// the base colour to the full glow colour and back once per second.
-			specialTime %= PULSE_TIME;
-			Special_Lerp(specialTime / PULSE_TIME);
+			specialTime %= SPECIAL_TIME;
+			Special_Lerp(specialTime / SPECIAL_TIME);
 		}
 	}
 
@@ -914,7 +914,7 @@ public class Jelly : Base3D
 			PlayGlobal.level.jellies.Set(this);
 		}
 
-		float mlu, mfu, mup, mri;
+		float mlu, mfu, mup, mle;
 		Vector3 moveLeftUnitT = PlayGlobal.camera.transform.InverseTransformDirection(PlayGlobal.level.orientation.left);
 		// The level axes are projected into camera space and their depth is dropped. This lets the
 		// swipe be compared on the screen plane.
@@ -926,7 +926,7 @@ public class Jelly : Base3D
 		mlu = Vector3.Dot(pUnit, moveLeftUnitT);
 		mfu = Vector3.Dot(pUnit, moveForwardUnitT);
 		mup = Vector3.Dot(pUnit, Vector3.up);
-		mri = Vector3.Dot(pUnit, Vector3.left);
+		mle = Vector3.Dot(pUnit, Vector3.left);
 
 		// The dominant axis picks left/right or forward/back. Within it, 0.7 (about 45 degrees) is
 		// the threshold. If the projection is weak, the raw screen left or up direction is tried
@@ -941,11 +941,11 @@ public class Jelly : Base3D
 			{
 				Move(PlayGlobal.level.orientation.leftIndex, (-1) * PlayGlobal.level.orientation.leftValue);
 			}
-			else if(mri > 0.7f)
+			else if(mle > 0.7f)
 			{
 				Move(PlayGlobal.level.orientation.leftIndex, (1) * PlayGlobal.level.orientation.leftValue);
 			}
-			else if(mri < -0.7f)
+			else if(mle < -0.7f)
 			{
 				Move(PlayGlobal.level.orientation.leftIndex, (-1) * PlayGlobal.level.orientation.leftValue);
 			}
