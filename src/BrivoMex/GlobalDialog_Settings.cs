@@ -130,7 +130,7 @@ namespace BrivoMex
 		{
 			GlobalReference.audio.PlayClip("CLICK", "SFX");
 			
-			GlobalDialog_Credits vDialog = GlobalReference.dialogs.Open("CREDITS") as GlobalDialog_Credits;
+			GlobalReference.dialogs.Open("CREDITS");
 		}
 
 		/// <summary>

@@ -236,8 +236,6 @@ namespace BrivoMex
 		{			
 			if (GlobalReference.data.levels.level.thingsCanFall && falling)
 			{			
-				Vector3 previousPosition = position;
-		
 				// Speed starts at 6 in Fall and grows by gravity each physics step, capped at
 				// fallSpeedMax. Inside FixedUpdate, Time.deltaTime is the fixed step.
 				fallSpeed += gravity * Time.deltaTime;

@@ -58,7 +58,7 @@ namespace BrivoMex
 			GlobalReference.audio.PlayClip("CLICK", "SFX");
 
 			// Open the dialog
-			GlobalDialog_Settings rDialog = GlobalReference.dialogs.Open(GlobalReference.DIALOGS_SETTINGS) as GlobalDialog_Settings;
+			GlobalReference.dialogs.Open(GlobalReference.DIALOGS_SETTINGS);
 		}
 	}
 }

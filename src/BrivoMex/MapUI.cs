@@ -205,12 +205,12 @@ namespace BrivoMex
 				// completed level.
 				if (!GlobalReference.data.player.seenRate && levelLastCompleted.chapter == 0 && levelLastCompleted.index == 8)
 				{
-					GlobalDialog_Share diag = GlobalReference.dialogs.Open("SHARE") as GlobalDialog_Share;
+					GlobalReference.dialogs.Open("SHARE");
 				}
 
 				if (!GlobalReference.data.player.seenThankYou && GlobalReference.data.levels.Last() == levelLastCompleted)
 				{
-					MapDialog_ThankYou diag2 = MapGlobal.dialogs.Open("THANK YOU") as MapDialog_ThankYou;
+					MapGlobal.dialogs.Open("THANK YOU");
 				}
 			}
 		}
@@ -247,11 +247,11 @@ namespace BrivoMex
 					{
 						Ready();
 
-						MapDialog_ThankYou diag = MapGlobal.dialogs.Open("THANK YOU") as MapDialog_ThankYou;
+						MapGlobal.dialogs.Open("THANK YOU");
 					}
 					else
 					{
-						dragger.Animate(progressionTo.transform.localPosition, 1, TweenHelper.EaseType.CubicInOut, false, (loxk) =>
+						dragger.Animate(progressionTo.transform.localPosition, 1, TweenHelper.EaseType.CubicInOut, false, (pDragger) =>
 						{	
 							progressionTo.State_LockedToReady(() =>
 							{	
@@ -349,7 +349,7 @@ namespace BrivoMex
 		void Event_Button_Settings(GameObject pCaller)
 		{
 			GlobalReference.audio.PlayClip("CLICK", "SFX");
-			GlobalDialog_Settings diag = GlobalReference.dialogs.Open("SETTINGS") as GlobalDialog_Settings;
+			GlobalReference.dialogs.Open("SETTINGS");
 		}
 
 		void Event_Button_Cafe(GameObject pCaller)
@@ -361,13 +361,13 @@ namespace BrivoMex
 		void Event_Button_ShareTheLove(GameObject pCaller)
 		{
 			GlobalReference.audio.PlayClip("CLICK", "SFX");
-			GlobalDialog_Share diag = GlobalReference.dialogs.Open("SHARE") as GlobalDialog_Share;
+			GlobalReference.dialogs.Open("SHARE");
 		}
 
 		void Event_Button_ComingSoon(GameObject pCaller)
 		{
 			GlobalReference.audio.PlayClip("CLICK", "SFX");
-			MapDialog_ThankYou diag = MapGlobal.dialogs.Open("THANK YOU") as MapDialog_ThankYou;
+			MapGlobal.dialogs.Open("THANK YOU");
 		}
 
 		#endregion

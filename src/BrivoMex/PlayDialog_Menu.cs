@@ -133,7 +133,7 @@ namespace BrivoMex
 		{
 			GlobalReference.audio.PlayClip("CLICK", "SFX");
 			
-			GlobalDialog_Settings tDialog = GlobalReference.dialogs.Open("SETTINGS") as GlobalDialog_Settings;
+			GlobalReference.dialogs.Open("SETTINGS");
 		}
 	}
 }

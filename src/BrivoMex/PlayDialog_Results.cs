@@ -125,7 +125,7 @@ namespace BrivoMex
 		}
 		
 		private void Special_Continue(){
-			AudioPlayer tAudio = PlayGlobal.audio.PlayClip(audioSquish.Get(), PlayGlobal.audio.sfx);
+			PlayGlobal.audio.PlayClip(audioSquish.Get(), PlayGlobal.audio.sfx);
 			
 			tweenSpecial.Play();
 		}

@@ -480,7 +480,6 @@ namespace BrivoMex
 		
 		private void Input_Guesture_Rotate_Update(InputGuesture pGuesture)
 		{
-			InputGuestureRotatePinch pGuestureRotate = pGuesture as InputGuestureRotatePinch;
 			// The gesture angle is doubled and reversed to turn the camera.
 			PlayGlobal.camera.Rotate_By(this.guestureRotate.angleDelta * -2f);
 		}
@@ -497,7 +496,6 @@ namespace BrivoMex
 
 		private void Input_Guesture_Pinch_Update(InputGuesture pGuesture)
 		{
-			InputGuesturePinch pGuesturePinch = pGuesture as InputGuesturePinch;
 			PlayGlobal.camera.View_Zoom(this.guesturePinch.delta);
 		}
 
