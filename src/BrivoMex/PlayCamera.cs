@@ -92,7 +92,7 @@ namespace BrivoMex
 			localCamera = GetComponent<Camera>();
 			// Reads intro here, so intro must already be assigned before Awake runs or this
 			// throws.
-			yaw = YAW + (float)intro.yawOffset;
+			yaw = YAW + intro.yawOffset;
 			history = GetComponent<HistoryTarget_Camera>();
 			if (history == null)
 				history = gameObject.AddComponent<HistoryTarget_Camera>();
@@ -200,7 +200,7 @@ namespace BrivoMex
 			{
 				// Yaw turns about level down, with 180 added when flipped so the camera looks at
 				// the back face; then pitch about left and bank about forward.
-				rotationTo =  Quaternion.AngleAxis((float)yaw + (flipped ? 180 : 0), PlayGlobal.level.orientation.down) * Quaternion.AngleAxis(pitch, PlayGlobal.level.orientation.left) * Quaternion.AngleAxis(bank, PlayGlobal.level.orientation.forward);
+				rotationTo =  Quaternion.AngleAxis(yaw + (flipped ? 180 : 0), PlayGlobal.level.orientation.down) * Quaternion.AngleAxis(pitch, PlayGlobal.level.orientation.left) * Quaternion.AngleAxis(bank, PlayGlobal.level.orientation.forward);
 				rotation = Quaternion.Lerp(rotation, rotationTo, followLerp);
 				_transform.rotation = rotation;
 				
@@ -286,7 +286,7 @@ namespace BrivoMex
 			mode = Mode.Follow;
 			PlayGlobal.game.inputAllowPinch = false;
 			PlayGlobal.game.inputAllowRotate = true;
-			yaw = YAW + (float)intro.yawOffset;
+			yaw = YAW + intro.yawOffset;
 			pitch = PITCH;
 			radius = RADIUS.from;
 			PlayGlobal.level.jellies.View_Stop();
