@@ -27,8 +27,7 @@ namespace BrivoMex
 		/// The base records nothing and returns null; subclasses return their own item type.
 		/// </summary>
 		public virtual HistoryItem Capture() { 
-			HistoryItem item = null;
-			return item;
+			return null;
 		}
 
 		public virtual void Restore(HistoryItem pItem) { 

@@ -176,10 +176,8 @@ namespace BrivoMex
 			_color.a = 0.0F;
 			
 			for(i = 0; i < stars.Length; i++){
-				Color _final = _color;
-				
-				brains[i].color = _final;
-				stars[i].color = _final;
+				brains[i].color = _color;
+				stars[i].color = _color;
 				
 				// Earned stars are active; the others are hidden and left out of the tween.
 				stars[i].gameObject.SetActive(PlayGlobal.level.statistics.stars > i);

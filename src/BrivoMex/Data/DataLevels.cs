@@ -28,12 +28,10 @@ namespace BrivoMex.Data
 
 		public DataLevel Next()
 		{
-			DataLevel level = null;
 			index++;
 			// Wraps from the last level back to the first: with 5 levels, index 4 becomes 0.
 			index %= levels.Count;
-			level = this.level;
-			return level;
+			return this.level;
 		}
 
 		public DataLevel Last()
