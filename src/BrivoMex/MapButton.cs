@@ -182,7 +182,7 @@ namespace BrivoMex
 
 			// The completed visual is forced on over the ready state, so both are visible while
 			// the stars animate in.
-			states[2].SetActive(true);
+			states[(int)State.Completed].SetActive(true);
 
 			HideStars();
 
@@ -224,7 +224,7 @@ namespace BrivoMex
 
 			State_Set(State.Locked);
 
-			states[1].SetActive(true);
+			states[(int)State.Ready].SetActive(true);
 
 			GetComponent<Animation>().Play(ANIMATION_LOCKED_TO_READY);
 			GetComponent<Animation>().Sample();

@@ -209,7 +209,7 @@ namespace BrivoMex
 				
 				// Drag distance is measured in inches: at 160 DPI a swipe starts after 64 pixels
 				// (0.4 * 160).
-				if(touchDelta.delta.magnitude / PlayGlobal.DPI > 0.4f)
+				if(touchDelta.delta.magnitude / PlayGlobal.DPI > PlayGlobal.INPUT_SWIPE_MIN_DISTANCE)
 				{
 					touchSwiping = true;
 				}

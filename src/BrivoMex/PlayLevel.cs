@@ -70,7 +70,7 @@ namespace BrivoMex
             {
                 // Floors the collected fraction into 0 to 3 stars, so 5 of 6 pastries gives 2.
                 // Zero total pastries divides by zero before the floor.
-                return Mathf.FloorToInt((float)collects.pastriesCollected / collects.pastriesTotal * 3);
+                return Mathf.FloorToInt((float)collects.pastriesCollected / collects.pastriesTotal * STARS);
             }
         }
 
