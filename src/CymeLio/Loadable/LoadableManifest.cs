@@ -38,14 +38,14 @@ namespace CymeLio.Loadable
 			int i;
 			string xString			= version.ToString();
 
-			string[] pBundleMetas	= new string[bundles.Count];
+			string[] xBundleMetas	= new string[bundles.Count];
 			for (i = 0; i < bundles.Count; i++)
 			{
-				pBundleMetas[i]		= bundles[i].meta;
+				xBundleMetas[i]		= bundles[i].meta;
 			}
 		
 			// With no bundles, line 1 is empty, which keeps the item lines starting at index 2.
-			xString += 	DELIMITER + string.Join(DELIMITER_BUNDLES_META, pBundleMetas);
+			xString += 	DELIMITER + string.Join(DELIMITER_BUNDLES_META, xBundleMetas);
 			
 			for(i = 0; i < items.Count; i++)
 			{

@@ -139,15 +139,15 @@ namespace CymeLio.Localization
 
 		private string SwapChars(string pValue, string pReplaceWith)
 		{
-			string foo			= string.Empty;
+			string result		= string.Empty;
 
 			for(int i = 0; i < pValue.Length; i++)
 			{
 				string current	= pValue.Substring(i, 1);
-				foo				+= current == " " || current == "\n" ? current : pReplaceWith;
+				result			+= current == " " || current == "\n" ? current : pReplaceWith;
 			}
 
-			return foo;
+			return result;
 		}
 		
 		private void Flush()
@@ -188,16 +188,16 @@ namespace CymeLio.Localization
 
 			string input		= pString.Trim().ToLower();
 			
-			string[] pLanguages = Enum.GetNames(typeof(SystemLanguage));
-			SystemLanguage[] pOut = (SystemLanguage[])Enum.GetValues(typeof(SystemLanguage));
+			string[] languageNames = Enum.GetNames(typeof(SystemLanguage));
+			SystemLanguage[] languageValues = (SystemLanguage[])Enum.GetValues(typeof(SystemLanguage));
 			
-			for(int i = 0; i < pLanguages.Length; i++)
+			for(int i = 0; i < languageNames.Length; i++)
 			{
-				string current = pLanguages[i].Trim().ToLower();
+				string current = languageNames[i].Trim().ToLower();
 				
 				if(current == input)
 				{
-					pLaunguage	= pOut[i];
+					pLaunguage	= languageValues[i];
 					result		= true;
 					break;
 				}

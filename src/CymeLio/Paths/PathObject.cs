@@ -52,9 +52,7 @@ namespace CymeLio.Paths
 			
 			_temp_ratio = (path.Length - 1) * pRatio - _temp_index_a;
 			
-			Vector3 r = Vector3.Lerp(path[_temp_index_a], path[_temp_index_b], _temp_ratio);
-			
-			return r;
+			return Vector3.Lerp(path[_temp_index_a], path[_temp_index_b], _temp_ratio);
 		}
 
 		public virtual void Lerp(float pRatio, ref Vector3 pReturn)
@@ -112,7 +110,7 @@ namespace CymeLio.Paths
 			// temps
 			Vector3	off		= new Vector3();
 			Vector3	dir		= new Vector3();
-			Vector3	lastDir = new Vector3();
+			Vector3	nextDir = new Vector3();
 
 			List <Vector3>	path = new List<Vector3>(this.path);
 			float			pathDistance = this.Distance();
@@ -128,11 +126,11 @@ namespace CymeLio.Paths
 
 				if(i > 0 && i < path.Count-1)
 				{
-					lastDir = path[i+1] - path[i];
-					lastDir.Normalize();
+					nextDir = path[i+1] - path[i];
+					nextDir.Normalize();
 					// Inner points use the average of the incoming and outgoing directions, so the
 					// ribbon width is mitred at corners.
-					dir = (dir + lastDir) * 0.5f;
+					dir = (dir + nextDir) * 0.5f;
 				}
 
 				// The offset is perpendicular to forward, so the ribbon lies in the XY plane.

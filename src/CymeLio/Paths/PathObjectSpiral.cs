@@ -45,7 +45,7 @@ namespace CymeLio.Paths
 				
 				for(i=0; i<samples; i++)
 				{
-					theRatio = (float)i / (float)samples;
+					theRatio = (float)i / samples;
 
 					theRadius = radius.Evaluate(theRatio);
 					theAngle = angle.Evaluate(theRatio);
