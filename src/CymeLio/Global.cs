@@ -254,7 +254,7 @@ namespace CymeLio
 
 				// instantiate global
 				GameObject _prefab = Resources.Load(RESOURCE_PREFAB) as GameObject;
-				GameObject _ref = (GameObject) Instantiate(_prefab);
+				GameObject _ref = Instantiate(_prefab);
 				_ref.name = NAME;
 				DontDestroyOnLoad(_ref);
 			}

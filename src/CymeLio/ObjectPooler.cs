@@ -79,7 +79,7 @@ namespace CymeLio
 			for(int i=0; i<startStackLength; i++)
 			{
 				// itemSource must carry an ObjectPoolerItem component, or f is null here.
-				ObjectPoolerItem f = ((GameObject)Instantiate(itemSource)).GetComponent<ObjectPoolerItem>();
+				ObjectPoolerItem f = Instantiate(itemSource).GetComponent<ObjectPoolerItem>();
 				f.pooler = this;
 				f.transform.parent = itemRoot;
 				f.transform.localPosition = Vector3.zero;

@@ -113,7 +113,7 @@ namespace CymeLio.Bundles
 						// Instantiate Objects
 						if (lObj is GameObject)
 						{
-							GameObject lGo = Object.Instantiate(lObj as GameObject) as GameObject;
+							GameObject lGo = Object.Instantiate(lObj as GameObject);
 							// Reassigning transform.parent keeps the world pose, so the prefab's
 							// local values are captured here and restored under the container.
 							Vector3 lPos = lGo.transform.localPosition;
