@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 public static class MathHelper
 {
     /// <summary>
-    /// Both fields share offset 0, so writing f and reading tmp gives the float's raw IEEE 754
+    /// Both fields share offset 0, so writing f and reading bits gives the float's raw IEEE 754
     /// bits.
     /// </summary>
     [StructLayout(LayoutKind.Explicit)]
@@ -14,7 +14,7 @@ public static class MathHelper
         public float f;
 
         [FieldOffset(0)]
-        public int tmp;
+        public int bits;
     }
 
 	private const float SECONDS_IN_HOUR_INVERSE = 1f / 3600f;
@@ -112,13 +112,13 @@ public static class MathHelper
     {
         string uid = string.Empty;
 
-        int anInt      = Random.Range(0, System.Int32.MaxValue);
-        System.DateTime aNow = System.DateTime.UtcNow;
+        int random     = Random.Range(0, System.Int32.MaxValue);
+        System.DateTime now = System.DateTime.UtcNow;
 
         uid += SystemInfo.deviceUniqueIdentifier;
         // The 17 timestamp digits fit in an Int64 and are written in hex to shorten them.
-        uid += "-" + System.Int64.Parse(aNow.ToString("yyyyMMddHHmmssfff")).ToString("X");
-        uid += "-" + anInt.ToString("X");
+        uid += "-" + System.Int64.Parse(now.ToString("yyyyMMddHHmmssfff")).ToString("X");
+        uid += "-" + random.ToString("X");
 
         return uid;
     }
@@ -127,11 +127,11 @@ public static class MathHelper
     {
         string uid = string.Empty;
 
-        int aNaInt     = Random.Range(0, System.Int32.MaxValue);
-        System.DateTime aNow = System.DateTime.UtcNow;
+        int random     = Random.Range(0, System.Int32.MaxValue);
+        System.DateTime now = System.DateTime.UtcNow;
 
-        uid += System.Int64.Parse(aNow.ToString("yyyyMMddHHmmssfff")).ToString("X");
-        uid += "-" + aNaInt.ToString("X");
+        uid += System.Int64.Parse(now.ToString("yyyyMMddHHmmssfff")).ToString("X");
+        uid += "-" + random.ToString("X");
 
         return uid;
     }
@@ -150,10 +150,10 @@ public static class MathHelper
 
 	public static void SecondsToStringHHHMMSS(int pSec, ref string pString, string pHourDelimiter = ":", string pMinuteDelimiter = ":", string pSecondDelimiter = "")
 	{
-		int hours = Mathf.FloorToInt((float)pSec * SECONDS_IN_HOUR_INVERSE);
+		int hours = Mathf.FloorToInt(pSec * SECONDS_IN_HOUR_INVERSE);
 		pSec -= hours * 3600;
 
-		int minuts = Mathf.FloorToInt((float)pSec * SECONDS_IN_MINUTE_INVERSE);
+		int minuts = Mathf.FloorToInt(pSec * SECONDS_IN_MINUTE_INVERSE);
 		pSec -= minuts * 60;
 
 		// Fields are not zero-padded: 3725 gives "1:2:5".
@@ -162,7 +162,7 @@ public static class MathHelper
 
 	public static void SecondsToStringMMSS(int pSec, ref string pString, string pHourDelimiter = ":", string pMinuteDelimiter = ":", string pSecondDelimiter = "")
 	{
-		int minuts = Mathf.FloorToInt((float)pSec * SECONDS_IN_MINUTE_INVERSE);
+		int minuts = Mathf.FloorToInt(pSec * SECONDS_IN_MINUTE_INVERSE);
 		pSec -= minuts * 60;
 
 		// Minutes are not capped: 3725 gives "62:05".
@@ -175,12 +175,12 @@ public static class MathHelper
         if (z == 0) 
             return 0;
         FloatIntUnion u;
-        // Both fields must be assigned before tmp can be read.
-        u.tmp = 0;
+        // Both fields must be assigned before bits can be read.
+        u.bits = 0;
         u.f = z;
-        u.tmp -= 1 << 23;
-        u.tmp >>= 1;
-        u.tmp += 1 << 29;
+        u.bits -= 1 << 23;
+        u.bits >>= 1;
+        u.bits += 1 << 29;
         return u.f;
     }
 }
