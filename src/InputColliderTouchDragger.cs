@@ -257,22 +257,22 @@ public class InputColliderTouchDragger : MonoBehaviour
 
     private void Wrap(ref Vector3 pPosition)
     {
-        float temp;
+        float offset;
         if(wrapX)
         {
-            temp = pPosition.x - _origin.x;
+            offset = pPosition.x - _origin.x;
             // With rangeX from 0 and to 10, an offset of 23 wraps to 3.
-            temp = (temp - rangeX.from) % rangeX.length + rangeX.from;
-            temp = (temp < rangeX.from) ? rangeX.length + temp : temp;
-            pPosition.x = _origin.x + temp;
+            offset = (offset - rangeX.from) % rangeX.length + rangeX.from;
+            offset = (offset < rangeX.from) ? rangeX.length + offset : offset;
+            pPosition.x = _origin.x + offset;
         }
 
         if(wrapY)
         {
-            temp = pPosition.y - _origin.y;
-            temp = (temp - rangeY.from) % rangeY.length + rangeY.from;
-            temp = (temp < rangeY.from) ? rangeY.length + temp : temp;
-            pPosition.y = _origin.y + temp;
+            offset = pPosition.y - _origin.y;
+            offset = (offset - rangeY.from) % rangeY.length + rangeY.from;
+            offset = (offset < rangeY.from) ? rangeY.length + offset : offset;
+            pPosition.y = _origin.y + offset;
         }
     }
 

@@ -308,15 +308,15 @@ public class InputManager {
 
     public static InputColliderTouchStack Collider_FindStack(Camera pCamera) {
         int i;
-        InputColliderTouchStack lCollider = null;
+        InputColliderTouchStack lStack = null;
         for (i = 0; i < collidersCount; i++) {
             if (colliders[i].camera == pCamera) {
-                lCollider = colliders[i];
+                lStack = colliders[i];
                 break;
             }
         }
         
-        return lCollider;
+        return lStack;
     }
 
     /// <summary>

@@ -173,20 +173,20 @@ public class Line
 		float onInTop 		= RatioOnInput(xLeft, xTop, xRight, xTop);
 		float onInBottom 	= RatioOnInput(xLeft, xBottom, xRight, xBottom);
 
-		float yes	= 0;
+		float hits	= 0;
 		
 		// Each end inside the rect scores 1 and each crossed edge scores 1. Two or more means the
 		// line is inside or passes through; a line with one end inside and crossing one edge also
 		// scores 2.
-		yes += (from.x >= xLeft && from.x <= xRight && from.y >= xTop && from.y <= xBottom ? 1 : 0);
-		yes += (to.x >= xLeft && to.x <= xRight && to.y >= xTop && to.y <= xBottom ? 1 : 0);
+		hits += (from.x >= xLeft && from.x <= xRight && from.y >= xTop && from.y <= xBottom ? 1 : 0);
+		hits += (to.x >= xLeft && to.x <= xRight && to.y >= xTop && to.y <= xBottom ? 1 : 0);
 		
-		yes += (onInLeft 	>= 0 && onInLeft 	<= 1 && onLeft 		>= 0 && onLeft 		<= 1 ? 1 : 0);
-		yes += (onInRight 	>= 0 && onInRight 	<= 1 && onRight 	>= 0 && onRight 	<= 1 ? 1 : 0);
-		yes += (onInTop 	>= 0 && onInTop 	<= 1 && onTop 		>= 0 && onTop 		<= 1 ? 1 : 0);
-		yes += (onInBottom 	>= 0 && onInBottom 	<= 1 && onBottom 	>= 0 && onBottom 	<= 1 ? 1 : 0);
+		hits += (onInLeft 	>= 0 && onInLeft 	<= 1 && onLeft 		>= 0 && onLeft 		<= 1 ? 1 : 0);
+		hits += (onInRight 	>= 0 && onInRight 	<= 1 && onRight 	>= 0 && onRight 	<= 1 ? 1 : 0);
+		hits += (onInTop 	>= 0 && onInTop 	<= 1 && onTop 		>= 0 && onTop 		<= 1 ? 1 : 0);
+		hits += (onInBottom 	>= 0 && onInBottom 	<= 1 && onBottom 	>= 0 && onBottom 	<= 1 ? 1 : 0);
 		
-		return yes >= 2;
+		return hits >= 2;
 	}
 	
 	public override string ToString ()
@@ -208,7 +208,7 @@ public class Line
 	/// </summary>
 	public static bool LineInRect(float xFromX, float xFromY, float xToX, float xToY, float xLeft, float xTop, float xRight, float xBottom, float xError = 0)
 	{
-		float yes		= 0;
+		float hits		= 0;
 		
 		float onLeft 		= RatioOnLine(xLeft, xTop, xLeft, xBottom, xFromX, xFromY, xToX, xToY);
 		float onRight 		= RatioOnLine(xRight, xTop, xRight, xBottom, xFromX, xFromY, xToX, xToY);
@@ -220,15 +220,15 @@ public class Line
 		float onInTop 		= RatioOnLine(xFromX, xFromY, xToX, xToY, xLeft, xTop, xRight, xTop);
 		float onInBottom 	= RatioOnLine(xFromX, xFromY, xToX, xToY, xLeft, xBottom, xRight, xBottom);
 		
-		yes += xFromX >= xLeft - xError && xFromX <= xRight + xError && xFromY >= xTop - xError && xFromY <= xBottom + xError ? 1 : 0;
-		yes += xToX >= xLeft - xError && xToX <= xRight + xError && xToY >= xTop - xError && xToY <= xBottom + xError ? 1 : 0;
+		hits += xFromX >= xLeft - xError && xFromX <= xRight + xError && xFromY >= xTop - xError && xFromY <= xBottom + xError ? 1 : 0;
+		hits += xToX >= xLeft - xError && xToX <= xRight + xError && xToY >= xTop - xError && xToY <= xBottom + xError ? 1 : 0;
 		
-		yes += (onInLeft 	>= 0 && onInLeft 	<= 1 && onLeft 		>= 0 && onLeft 		<= 1 ? 1 : 0);
-		yes += (onInRight 	>= 0 && onInRight 	<= 1 && onRight 	>= 0 && onRight 	<= 1 ? 1 : 0);
-		yes += (onInTop 	>= 0 && onInTop 	<= 1 && onTop 		>= 0 && onTop 		<= 1 ? 1 : 0);
-		yes += (onInBottom 	>= 0 && onInBottom 	<= 1 && onBottom 	>= 0 && onBottom 	<= 1 ? 1 : 0);
+		hits += (onInLeft 	>= 0 && onInLeft 	<= 1 && onLeft 		>= 0 && onLeft 		<= 1 ? 1 : 0);
+		hits += (onInRight 	>= 0 && onInRight 	<= 1 && onRight 	>= 0 && onRight 	<= 1 ? 1 : 0);
+		hits += (onInTop 	>= 0 && onInTop 	<= 1 && onTop 		>= 0 && onTop 		<= 1 ? 1 : 0);
+		hits += (onInBottom 	>= 0 && onInBottom 	<= 1 && onBottom 	>= 0 && onBottom 	<= 1 ? 1 : 0);
 
-		return yes >= 2;
+		return hits >= 2;
 	}
 	
 	/// <summary>
